@@ -1,0 +1,15 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ZENTEVEL.Areas.Admin.Controllers
+{
+    public class DashBoardController : BaseController
+    {
+        // GET: /Admin/DashBoard/
+        public ActionResult Index()
+        {
+            return View();
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using ZENTEVEL.BE;
+using ZENTEVEL.BE.Models;
+using ZENTEVEL.BE.ViewModel;
+using ZENTEVEL.BLL;
+using ZENTEVEL.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ZENTEVEL.Areas.Admin.Controllers
+{
+    public class ItemImageUploadController : Controller
+    {
+        // GET: Admin/ItemImageUpload
+        public ActionResult Index()
+        {
+            return View();
+        }
+        [HttpPost]
+        public ActionResult Index(List<HttpPostedFileBase[]> Itemimg, FormCollection frmSellYourEquipment)
+        {
+            try
+            {
+                string successUpload = string.Empty;
+
+                string attachmentPrefixFileName = frmSellYourEquipment["AttachmentToBeUploaded"];
+                if (Itemimg != null && Itemimg.Count > 0 && Itemimg[0] != null)
+                {
+                    List<HttpPostedFileBase> arrItemimgs = new List<HttpPostedFileBase>();
+                    foreach (HttpPostedFileBase[] itemimgs in Itemimg)
+                    {
+                        if (itemimgs[0] != null)
+                        {
+                            arrItemimgs.AddRange(itemimgs.ToList());
+                        }
+                    }
+                    string Itemimgbuluploadpath = Server.MapPath("~/" + Utility.GetWebConfigVar("ItemimgBuldUploadPath"));
+                    string ItemimgUploadPath = Server.MapPath("~/" + Utility.GetWebConfigVar("Itemimg"));
+                    ItemImageServices objImageService= new ItemImageServices();
+                    //For Equipment Inventory Images
+                    successUpload = objImageService.UploadItemimg(arrItemimgs, Itemimgbuluploadpath, ItemimgUploadPath, attachmentPrefixFileName);
+                }
+                else
+                {
+                    successUpload = "Please select at least one file to be uploaded";
+                }
+                if (string.IsNullOrEmpty(successUpload))
+                {
+                    successUpload = "Files Uploaded Successfully";
+                }
+                ViewBag.Message = successUpload + "<br/><br/>";
+            }
+            catch (Exception ex)
+            {
+                SystemMessaging.WriteToLog("Error in CategoryManagement() method of CatSubcat Controller page. ", ex);
+            }
+            return View();
+        }
+    }
+}
