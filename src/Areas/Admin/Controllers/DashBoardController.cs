@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

@@ -6,6 +6,7 @@ using System.Net;
 using ZENTEVEL.BLL;
 using ZENTEVEL.BE;
 using ZENTEVEL.Utilities;
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

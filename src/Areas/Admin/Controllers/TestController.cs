@@ -1,4 +1,5 @@
 using System.Web.Mvc;
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

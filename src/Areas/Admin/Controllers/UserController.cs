@@ -19,6 +19,7 @@ using System.IO;
 using System.Net;
 using System.Data;
 using System.Data.Entity;
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

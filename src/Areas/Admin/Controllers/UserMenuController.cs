@@ -7,6 +7,7 @@ using System.Web.Mvc;
 using ZENTEVEL.BE.ViewModel;
 
 #endregion
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

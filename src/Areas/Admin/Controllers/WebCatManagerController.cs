@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web.Mvc;
+using ZENTEVEL.Controllers;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
 {

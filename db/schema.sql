@@ -1,0 +1,23 @@
+-- The whole schema of the site and its reference data, loaded into a fresh database by run.sh.
+
+CREATE TABLE Contacts (
+    ContactID serial PRIMARY KEY,
+    AccountID int NOT NULL DEFAULT 0,
+    FirstName varchar(100),
+    LastName varchar(100),
+    CompanyName varchar(200),
+    Email varchar(200),
+    Phone varchar(50),
+    Address1 varchar(200),
+    Address2 varchar(200),
+    City varchar(100),
+    Zip varchar(20),
+    CountryID int NOT NULL DEFAULT 0,
+    StateID int NOT NULL DEFAULT 0,
+    Comments text,
+    CreatedFrom varchar(50),
+    CreatedBy uuid,
+    UpdatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedOn timestamp
+);

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="ZENTEVEL.MvcApplication" Language="C#" %>

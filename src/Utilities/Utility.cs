@@ -1,0 +1,92 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Net.Mail;
+using System.Web.Hosting;
+
+namespace ZENTEVEL.Utilities
+{
+    /// <summary>
+    /// Settings, templates, mail and file helpers shared by the controllers.
+    /// </summary>
+    public static class Utility
+    {
+        /// <summary>Value of an appSettings key of Web.config, or an empty string.</summary>
+        public static string GetWebConfigVar(string key)
+        {
+            return ConfigurationManager.AppSettings[key] ?? string.Empty;
+        }
+
+        /// <summary>The site's default language (the LanguageID setting).</summary>
+        public static int DefaultLanguateID()
+        {
+            int languageID;
+            return int.TryParse(GetWebConfigVar("LanguageID"), out languageID) ? languageID : 1;
+        }
+
+        /// <summary>Absolute path of a path relative to the site's root.</summary>
+        public static string MapPath(string relativePath)
+        {
+            var root = HostingEnvironment.ApplicationPhysicalPath ?? AppDomain.CurrentDomain.BaseDirectory;
+            return Path.Combine(root, relativePath.TrimStart('~', '/').Replace('\\', '/'));
+        }
+
+        /// <summary>Text of a template file that the project ships.</summary>
+        public static string GetTemplateText(string path)
+        {
+            var fullPath = MapPath(path);
+            return File.Exists(fullPath) ? File.ReadAllText(fullPath) : string.Empty;
+        }
+
+        public static bool SendMail(string from, string to, string cc, string bcc, string subject, string body, bool isHtml)
+        {
+            return SendMail(from, to, cc, bcc, subject, body, isHtml, null);
+        }
+
+        /// <summary>Sends a mail through the SMTP settings of Web.config; empty attachment paths are skipped.</summary>
+        public static bool SendMail(string from, string to, string cc, string bcc, string subject, string body, bool isHtml, string[] attachments)
+        {
+            try
+            {
+                using (var message = new MailMessage())
+                {
+                    message.From = new MailAddress(from);
+                    AddAddresses(message.To, to);
+                    AddAddresses(message.CC, cc);
+                    AddAddresses(message.Bcc, bcc);
+                    message.Subject = subject;
+                    message.Body = body;
+                    message.IsBodyHtml = isHtml;
+                    foreach (var path in attachments ?? new string[0])
+                    {
+                        if (!string.IsNullOrEmpty(path))
+                            message.Attachments.Add(new Attachment(path));
+                    }
+                    using (var client = new SmtpClient())
+                    {
+                        if (client.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                        {
+                            client.PickupDirectoryLocation = MapPath(client.PickupDirectoryLocation);
+                            Directory.CreateDirectory(client.PickupDirectoryLocation);
+                        }
+                        client.Send(message);
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                SystemMessaging.WriteToLog("Error in SendMail() method of Utility. ", ex);
+                return false;
+            }
+        }
+
+        private static void AddAddresses(MailAddressCollection collection, string addresses)
+        {
+            if (string.IsNullOrWhiteSpace(addresses))
+                return;
+            foreach (var address in addresses.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+                collection.Add(address.Trim());
+        }
+    }
+}
