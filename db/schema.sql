@@ -21,3 +21,34 @@ CREATE TABLE Contacts (
     CreatedOn timestamp NOT NULL DEFAULT now(),
     UpdatedOn timestamp
 );
+
+-- Issue 16: staff profiles, the staff page text and the video library
+CREATE TABLE StaffProfilePage (
+    PageTitle varchar(200),
+    PageDescription text
+);
+INSERT INTO StaffProfilePage (PageTitle, PageDescription) VALUES ('Meet Our Team', '');
+
+CREATE TABLE StaffProfiles (
+    StaffProfileID serial PRIMARY KEY,
+    Name varchar(200),
+    Designation varchar(200),
+    Email varchar(200),
+    Description text,
+    Image varchar(260),
+    IsActive boolean NOT NULL DEFAULT true,
+    SortOrder int NOT NULL DEFAULT 0,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedOn timestamp
+);
+
+CREATE TABLE VideoLibrary (
+    VideoLibraryID serial PRIMARY KEY,
+    Title varchar(200),
+    VideoURL varchar(500),
+    Description text,
+    IsActive boolean NOT NULL DEFAULT true,
+    SortOrder int NOT NULL DEFAULT 0,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedOn timestamp
+);
