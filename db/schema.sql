@@ -21,3 +21,32 @@ CREATE TABLE Contacts (
     CreatedOn timestamp NOT NULL DEFAULT now(),
     UpdatedOn timestamp
 );
+
+-- Issue 14: manufacturers, their document library (files in DocLibProcessedNetworkFolder) and notes;
+-- general documents (files in GeneralDocuments). FileName is the stored file's name in its folder.
+CREATE TABLE Manufacturers (
+    ManufacturerID serial PRIMARY KEY,
+    ManufacturerName varchar(200) NOT NULL,
+    IsActive boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE ManufacturerNotes (
+    ManufacturerNoteID serial PRIMARY KEY,
+    ManufacturerID int NOT NULL REFERENCES Manufacturers,
+    Notes text NOT NULL,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE DocumentLibraryFiles (
+    DocumentLibraryFileID serial PRIMARY KEY,
+    ManufacturerName varchar(200) NOT NULL,
+    DocumentType varchar(50) NOT NULL,
+    FileName varchar(300) NOT NULL
+);
+
+CREATE TABLE GeneralDocuments (
+    GeneralDocumentID serial PRIMARY KEY,
+    Title varchar(200),
+    Keywords varchar(500),
+    FileName varchar(300) NOT NULL
+);
