@@ -58,8 +58,8 @@ stop() {
 start() {
     install
     build
-    database "${1:-}"
     stop
+    database "${1:-}"
     mkdir -p "$RUN/tmp" "$ROOT/src/App_Data/Mail" "$ROOT/src/App_Data/Logs"
     sed -e "s#__PORT__#$PORT#; s#__FCGI_PORT__#$FCGI_PORT#; s#__ROOT__#$ROOT#" "$ROOT/nginx.conf" > "$RUN/nginx.conf"
     (cd "$ROOT/src" && exec fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:"$FCGI_PORT" \
