@@ -51,6 +51,8 @@ CREATE TABLE VideoLibrary (
     SortOrder int NOT NULL DEFAULT 0,
     CreatedOn timestamp NOT NULL DEFAULT now(),
     UpdatedOn timestamp
+);
+
 -- Issue 14: manufacturers, their document library (files in DocLibProcessedNetworkFolder) and notes;
 -- general documents (files in GeneralDocuments). FileName is the stored file's name in its folder.
 CREATE TABLE Manufacturers (
