@@ -21,3 +21,43 @@ CREATE TABLE Contacts (
     CreatedOn timestamp NOT NULL DEFAULT now(),
     UpdatedOn timestamp
 );
+
+-- Issue 4: categories and sub-categories. A category belongs to one language; its name and its
+-- sub-category's name (each unique in its scope) are what /food-equipment/{CatName}/{SubCatName} carries.
+CREATE TABLE Categories (
+    CategoryID serial PRIMARY KEY,
+    LanguageID int NOT NULL,
+    CategoryName varchar(200) NOT NULL,
+    Image varchar(300),
+    SortOrder int NOT NULL DEFAULT 0,
+    IsActive boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE SubCategories (
+    SubCategoryID serial PRIMARY KEY,
+    CategoryID int NOT NULL REFERENCES Categories,
+    SubCategoryName varchar(200) NOT NULL,
+    Description text,
+    Image varchar(300),
+    SubCategoryLogo varchar(300),
+    SortOrder int NOT NULL DEFAULT 0,
+    IsActive boolean NOT NULL DEFAULT true,
+    SortField1 varchar(100),
+    SortField2 varchar(100),
+    SortField3 varchar(100)
+);
+
+CREATE TABLE SubCategoryFilters (
+    FilterID serial PRIMARY KEY,
+    SubCategoryID int NOT NULL REFERENCES SubCategories ON DELETE CASCADE,
+    LanguageID int NOT NULL,
+    FilterName varchar(200) NOT NULL
+);
+
+-- The items of a sub-category, as far as the categories need them; the items issue adds the rest.
+CREATE TABLE Items (
+    ItemID serial PRIMARY KEY,
+    CategoryID int,
+    SubCategoryID int,
+    Filter int
+);

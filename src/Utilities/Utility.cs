@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Net.Mail;
+using System.Web;
 using System.Web.Hosting;
 
 namespace ZENTEVEL.Utilities
@@ -79,6 +80,31 @@ namespace ZENTEVEL.Utilities
                 SystemMessaging.WriteToLog("Error in SendMail() method of Utility. ", ex);
                 return false;
             }
+        }
+
+        /// <summary>URL of the picture shown for an item, category or sub-category without an image.</summary>
+        public static string DefaultItemImage()
+        {
+            return VirtualPathUtility.ToAbsolute("~/Content/img/no-image.png");
+        }
+
+        /// <summary>URL of a category image stored under the CategoryImage folder; hasImage tells whether its file exists.</summary>
+        public static string GetCategoryImage(string fileName, ref bool hasImage)
+        {
+            return GetUploadedImage("CategoryImage", fileName, ref hasImage);
+        }
+
+        /// <summary>URL of a sub-category image or logo stored under the SubCategoryImage folder; hasImage tells whether its file exists.</summary>
+        public static string GetSubCategoryImage(string fileName, ref bool hasImage)
+        {
+            return GetUploadedImage("SubCategoryImage", fileName, ref hasImage);
+        }
+
+        private static string GetUploadedImage(string folderKey, string fileName, ref bool hasImage)
+        {
+            var folder = GetWebConfigVar(folderKey);
+            hasImage = File.Exists(MapPath(folder + fileName));
+            return hasImage ? VirtualPathUtility.ToAbsolute("~/" + folder) + Uri.EscapeDataString(fileName) : DefaultItemImage();
         }
 
         private static void AddAddresses(MailAddressCollection collection, string addresses)
