@@ -115,9 +115,41 @@ CREATE TABLE SubCategoryFilters (
 );
 
 -- The items of a sub-category, as far as the categories need them; the items issue adds the rest.
+-- An equipment item (inventory object): APMOBJECTID is its stock number, APMOBJSTAGE its stage
+-- (3 and 4: sold), NFAARONASKINGPRICE its asking price.
 CREATE TABLE Items (
     ItemID serial PRIMARY KEY,
+    APMOBJECTID varchar(50) UNIQUE,
+    APMOBJECTDESCRIPTION varchar(500),
+    NFAARONASKINGPRICE numeric(12,2),
+    APMOBJSTAGE int NOT NULL DEFAULT 1,
     CategoryID int,
     SubCategoryID int,
-    Filter int
+    Filter int,
+    CountryID int NOT NULL DEFAULT 0,
+    StateID int NOT NULL DEFAULT 0,
+    LanguageID int NOT NULL DEFAULT 1,
+    IsActive boolean NOT NULL DEFAULT true,
+    SortOrder int NOT NULL DEFAULT 0,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+
+-- Issue 5: item specifications (Type 1 text, 2 drop-down), the options of a drop-down one, and the
+-- specifications assigned to a category (which an item of that category fills in).
+CREATE TABLE ItemSpecifications (
+    ItemSpecificationID serial PRIMARY KEY,
+    SpecificationName varchar(200) NOT NULL,
+    Type int NOT NULL DEFAULT 1
+);
+
+CREATE TABLE ItemSpecificationOptions (
+    ItemSpecificationOptionID serial PRIMARY KEY,
+    ItemSpecificationID int NOT NULL REFERENCES ItemSpecifications ON DELETE CASCADE,
+    OptionName varchar(200) NOT NULL
+);
+
+CREATE TABLE CategoryItemSpecifications (
+    CategoryID int NOT NULL REFERENCES Categories ON DELETE CASCADE,
+    ItemSpecificationID int NOT NULL REFERENCES ItemSpecifications ON DELETE CASCADE,
+    PRIMARY KEY (CategoryID, ItemSpecificationID)
 );
