@@ -2,6 +2,7 @@
 import email
 import glob
 import os
+import re
 import subprocess
 
 import pytest
@@ -35,6 +36,27 @@ def sql(query, *params):
 @pytest.fixture
 def site():
     with Site() as session:
+        yield session
+
+
+def post_form(session, url, data, files=None, page=None):
+    """Posts a form with the anti-forgery token of the form's page (`page`, default `url`), as a browser does."""
+    html = session.get(page or url).text
+    token = re.search(r'name="__RequestVerificationToken" type="hidden" value="([^"]+)"', html).group(1)
+    return session.post(url, data=dict(data, __RequestVerificationToken=token), files=files)
+
+
+ADMIN = {"UserName": "admin", "Password": "Admin#12345"}
+
+
+@pytest.fixture
+def admin():
+    """A session signed in as the SuperAdmin 'admin', who is made through /Admin/User/AddNew the first time."""
+    with Site() as session:
+        if not sql("SELECT 1 FROM AspNetUsers WHERE UserName = %s", ADMIN["UserName"]):
+            post_form(session, "/Admin/User/AddNew", dict(ADMIN, Email="admin@zentevel.local", FirstName="Site",
+                                                          LastName="Admin", Phone="555-0100", UserRoles="SuperAdmin"))
+        post_form(session, "/Account/Login", ADMIN)
         yield session
 
 

@@ -1,3 +1,4 @@
+using System;
 using System.Web;
 using System.Web.SessionState;
 
@@ -9,5 +10,15 @@ namespace ZENTEVEL.Utilities
     public static class SessionValues
     {
         private static HttpSessionState Session => HttpContext.Current?.Session;
+
+        /// <summary>The signed-in user (Session["UserId"], set at /Account/Login), or Guid.Empty.</summary>
+        public static Guid LoggedInUserID
+        {
+            get
+            {
+                Guid id;
+                return Guid.TryParse(Convert.ToString(Session?["UserId"]), out id) ? id : Guid.Empty;
+            }
+        }
     }
 }

@@ -121,7 +121,6 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     var result = await UserManager.CreateAsync(user, model.Password);
                     if (result.Succeeded)
                     {
-                        await SignInManager.SignInAsync(user, isPersistent: false, rememberBrowser: false);
                         await UserManager.AddToRoleAsync(user.Id, model.UserRoles); // Inserting in UserIdentityRoles
 
                         #region Extended Profile of User
