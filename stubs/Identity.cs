@@ -116,7 +116,6 @@ namespace Microsoft.AspNet.Identity.EntityFramework
 
     public class IdentityRole
     {
-        public string Id { get; set; }
         public string Name { get; set; }
     }
 
@@ -130,13 +129,11 @@ namespace Microsoft.AspNet.Identity.EntityFramework
     /// <summary>Users and roles in PostgreSQL; commands join the request's open DbContextTransaction, if any.</summary>
     public class IdentityDbContext<TUser> where TUser : IdentityUser, new()
     {
-        private readonly string connectionString;
         private readonly List<TUser> found = new List<TUser>();
 
         public IdentityDbContext(string nameOrConnectionString, bool throwIfV1Schema)
         {
-            connectionString = ConfigurationManager.ConnectionStrings[nameOrConnectionString]?.ConnectionString ?? nameOrConnectionString;
-            Database = new Database(connectionString);
+            Database = new Database(ConfigurationManager.ConnectionStrings[nameOrConnectionString]?.ConnectionString ?? nameOrConnectionString);
             Users = new DbSet<TUser>(id => Track(FindUser("Id", Guid.Parse(id))));
         }
 
@@ -144,8 +141,7 @@ namespace Microsoft.AspNet.Identity.EntityFramework
 
         public DbSet<TUser> Users { get; }
 
-        public List<IdentityRole> Roles => Read("SELECT Id, Name FROM AspNetRoles ORDER BY Name",
-            r => new IdentityRole { Id = r.GetGuid(0).ToString(), Name = r.GetString(1) });
+        public List<IdentityRole> Roles => Read("SELECT Name FROM AspNetRoles ORDER BY Name", r => new IdentityRole { Name = r.GetString(0) });
 
         /// <summary>Writes back the users found through Users.Find.</summary>
         public int SaveChanges() => found.Sum(u => Execute("UPDATE AspNetUsers SET UserName = @p1, Email = @p2, PasswordHash = @p3 WHERE Id = @p0",
