@@ -153,3 +153,75 @@ CREATE TABLE CategoryItemSpecifications (
     ItemSpecificationID int NOT NULL REFERENCES ItemSpecifications ON DELETE CASCADE,
     PRIMARY KEY (CategoryID, ItemSpecificationID)
 );
+
+-- Issue 15: static pages. A page's name is unique among the pages not deleted; its title and text are
+-- stored per language; it is shown in destination menus and tied to categories. Its banners and its
+-- content sections belong to one language; a section is one row whatever its kind (the kind's columns
+-- filled), and a gallery section (kind 5) holds images.
+CREATE TABLE DestinationMenus (
+    DestinationMenuID serial PRIMARY KEY,
+    MenuName varchar(100) NOT NULL
+);
+INSERT INTO DestinationMenus (MenuName) VALUES ('Main menu'), ('About us'), ('Services'), ('Footer');
+
+CREATE TABLE StaticPageSectionTypes (
+    SectionTypeID int PRIMARY KEY,
+    SectionTypeName varchar(100) NOT NULL
+);
+INSERT INTO StaticPageSectionTypes VALUES (1, 'Full width text'), (2, 'Text with image right'), (3, 'Text with image left'),
+    (4, 'Full width image'), (5, 'Gallery'), (6, 'Text with video right'), (7, 'Text with video left'), (8, 'Meet our team'),
+    (9, 'Full width video');
+
+CREATE TABLE StaticPages (
+    PageID serial PRIMARY KEY,
+    PageName varchar(200) NOT NULL,
+    IconImageName varchar(300),
+    IsDeleted boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE StaticPageText (
+    PageID int NOT NULL REFERENCES StaticPages,
+    LanguageID int NOT NULL,
+    PageTitle varchar(300),
+    PageDescription text,
+    PRIMARY KEY (PageID, LanguageID)
+);
+
+CREATE TABLE StaticPageMenus (
+    PageID int NOT NULL REFERENCES StaticPages,
+    DestinationMenuID int NOT NULL REFERENCES DestinationMenus,
+    PRIMARY KEY (PageID, DestinationMenuID)
+);
+
+CREATE TABLE StaticPageCategories (
+    PageID int NOT NULL REFERENCES StaticPages,
+    CategoryID int NOT NULL REFERENCES Categories ON DELETE CASCADE,
+    PRIMARY KEY (PageID, CategoryID)
+);
+
+CREATE TABLE StaticPageBanners (
+    StaticPageBannerID serial PRIMARY KEY,
+    StaticPageID int NOT NULL REFERENCES StaticPages,
+    LanguageID int NOT NULL,
+    Title varchar(300),
+    Image varchar(300) NOT NULL
+);
+
+CREATE TABLE StaticPageSections (
+    StaticPageSectionID serial PRIMARY KEY,
+    StaticPageID int NOT NULL REFERENCES StaticPages,
+    SectionTypeID int NOT NULL REFERENCES StaticPageSectionTypes,
+    LanguageID int NOT NULL,
+    SectionName varchar(200),
+    Title varchar(300),
+    Description text,
+    Image varchar(300),
+    VideoURL varchar(500)
+);
+
+CREATE TABLE SectionGalleryImages (
+    ID serial PRIMARY KEY,
+    SectionGalleryID int NOT NULL REFERENCES StaticPageSections ON DELETE CASCADE,
+    Title varchar(300),
+    Image varchar(300) NOT NULL
+);
