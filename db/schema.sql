@@ -153,3 +153,65 @@ CREATE TABLE CategoryItemSpecifications (
     ItemSpecificationID int NOT NULL REFERENCES ItemSpecifications ON DELETE CASCADE,
     PRIMARY KEY (CategoryID, ItemSpecificationID)
 );
+
+-- Issue 6: what belongs to an item (by its stock number, following a change of it): specification
+-- values (a drop-down one holds the option's name), images and attachments (files in the Itemimg
+-- folder and its Attachments/ sub-folder), bullet points, internal comments; the item stages;
+-- countries and states.
+CREATE TABLE ItemSpecificationValues (
+    APMOBJECTID varchar(50) NOT NULL REFERENCES Items (APMOBJECTID) ON UPDATE CASCADE ON DELETE CASCADE,
+    ItemSpecificationID int NOT NULL REFERENCES ItemSpecifications ON DELETE CASCADE,
+    Value text NOT NULL,
+    PRIMARY KEY (APMOBJECTID, ItemSpecificationID)
+);
+
+CREATE TABLE ObjectImages (
+    ObjectImageID serial PRIMARY KEY,
+    APMOBJECTID varchar(50) NOT NULL REFERENCES Items (APMOBJECTID) ON UPDATE CASCADE ON DELETE CASCADE,
+    FileName varchar(300) NOT NULL UNIQUE,
+    IsDefault boolean NOT NULL DEFAULT false,
+    SortOrder int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE ItemAttachments (
+    ItemAttachmentID serial PRIMARY KEY,
+    APMOBJECTID varchar(50) NOT NULL REFERENCES Items (APMOBJECTID) ON UPDATE CASCADE ON DELETE CASCADE,
+    FileName varchar(300) NOT NULL UNIQUE
+);
+
+CREATE TABLE BulletPoints (
+    BulletID serial PRIMARY KEY,
+    APMOBJECTID varchar(50) NOT NULL REFERENCES Items (APMOBJECTID) ON UPDATE CASCADE ON DELETE CASCADE,
+    Detail text NOT NULL,
+    SortOrder int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE EquipmentInternalComments (
+    EquipmentInternalCommentID serial PRIMARY KEY,
+    APMOBJECTID varchar(50) NOT NULL REFERENCES Items (APMOBJECTID) ON UPDATE CASCADE ON DELETE CASCADE,
+    Comment text NOT NULL,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+
+CREATE TABLE ObjectStatus (
+    APMOBJSTAGE int PRIMARY KEY,
+    StatusName varchar(100) NOT NULL
+);
+INSERT INTO ObjectStatus VALUES (1, 'In Stock'), (2, 'On Hold'), (3, 'Sold'), (4, 'Sold - Shipped');
+
+CREATE TABLE Countries (
+    CountryID serial PRIMARY KEY,
+    CountryName varchar(100) NOT NULL,
+    CountryCode varchar(3) NOT NULL
+);
+INSERT INTO Countries (CountryName, CountryCode) VALUES ('United States', 'US'), ('Canada', 'CA'), ('Mexico', 'MX');
+
+CREATE TABLE States (
+    StateID serial PRIMARY KEY,
+    CountryID int NOT NULL REFERENCES Countries,
+    StateName varchar(100) NOT NULL,
+    StateCode varchar(3) NOT NULL
+);
+INSERT INTO States (CountryID, StateName, StateCode) VALUES
+    (1, 'California', 'CA'), (1, 'Florida', 'FL'), (1, 'Illinois', 'IL'), (1, 'New York', 'NY'), (1, 'Texas', 'TX'),
+    (2, 'British Columbia', 'BC'), (2, 'Ontario', 'ON'), (2, 'Quebec', 'QC'), (3, 'Jalisco', 'JAL');

@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Linq.Dynamic;
 using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
