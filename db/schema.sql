@@ -228,3 +228,59 @@ INSERT INTO Menus (MenuID, ParentMenuID, MenuName, Url) VALUES
     (71, 70, 'Users', '/Admin/User/Listing'),
     (72, 70, 'Add user', '/Admin/User/AddNew');
 SELECT setval('menus_menuid_seq', (SELECT max(MenuID) FROM Menus));
+
+-- Issue 12: sales opportunities of a contact: their types (4: made from a sell-equipment lead), the
+-- funnel stages of each type, ratings, the products (category / sub-category) wanted and notes.
+CREATE TABLE OpportunityTypes (
+    OpportunityTypeID int PRIMARY KEY,
+    OptyTypeName varchar(100) NOT NULL
+);
+CREATE TABLE OpportunityFunnelStages (
+    OpportunityFunnelStageID serial PRIMARY KEY,
+    OpportunityTypeID int NOT NULL REFERENCES OpportunityTypes,
+    StageName varchar(100) NOT NULL,
+    SortOrder int NOT NULL DEFAULT 0
+);
+CREATE TABLE OpportunityRatings (
+    RatingID int PRIMARY KEY,
+    RatingName varchar(50) NOT NULL
+);
+CREATE TABLE Opportunities (
+    OpportunityID serial PRIMARY KEY,
+    ContactID int REFERENCES Contacts,
+    OpportunityTypeID int REFERENCES OpportunityTypes,
+    OpportunityFunnelStageID int REFERENCES OpportunityFunnelStages,
+    RatingID int REFERENCES OpportunityRatings,
+    UserID uuid,
+    Topic varchar(200),
+    Description text,
+    EstimateRevenue numeric(12,2),
+    CreatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedBy uuid,
+    UpdatedOn timestamp
+);
+CREATE TABLE ProductsToOpportunity (
+    ProductsToOpportunityID serial PRIMARY KEY,
+    OpportunityID int NOT NULL REFERENCES Opportunities ON DELETE CASCADE,
+    CategoryID int REFERENCES Categories ON DELETE SET NULL,
+    SubCategoryID int REFERENCES SubCategories ON DELETE SET NULL,
+    Quantity int NOT NULL DEFAULT 1,
+    Comments text
+);
+CREATE TABLE OpportunityNotes (
+    OpportunityNoteID serial PRIMARY KEY,
+    OpportunityID int NOT NULL REFERENCES Opportunities ON DELETE CASCADE,
+    Notes text NOT NULL,
+    CreatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+
+INSERT INTO OpportunityTypes VALUES (1, 'New Equipment'), (2, 'Used Equipment'), (3, 'Service'), (4, 'Sell Equipment');
+INSERT INTO OpportunityFunnelStages (OpportunityTypeID, StageName, SortOrder)
+    SELECT t, s.name, s.n FROM generate_series(1, 3) t,
+        unnest(ARRAY['Prospect', 'Qualified', 'Proposal', 'Negotiation', 'Won', 'Lost']) WITH ORDINALITY s (name, n)
+    UNION ALL
+    SELECT 4, s.name, s.n FROM unnest(ARRAY['Lead', 'Appraisal', 'Offer Made', 'Purchased', 'Declined']) WITH ORDINALITY s (name, n)
+    ORDER BY 1, 3;
+INSERT INTO OpportunityRatings VALUES (1, 'Hot'), (2, 'Warm'), (3, 'Cold');

@@ -20,5 +20,19 @@ namespace ZENTEVEL.Utilities
                 return Guid.TryParse(Convert.ToString(Session?["UserId"]), out id) ? id : Guid.Empty;
             }
         }
+
+        /// <summary>The description of the sell-equipment lead that an opportunity is being made from.</summary>
+        public static string sellUsEqpPageDescription
+        {
+            get { return Convert.ToString(Session?["sellUsEqpPageDescription"]); }
+            set { Session["sellUsEqpPageDescription"] = value; }
+        }
+
+        /// <summary>The reply sent to the sell-equipment lead that an opportunity is being made from.</summary>
+        public static string sellUsEqpPageSentReply
+        {
+            get { return Convert.ToString(Session?["sellUsEqpPageSentReply"]); }
+            set { Session["sellUsEqpPageSentReply"] = value; }
+        }
     }
 }

@@ -124,13 +124,13 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     return RedirectToAction("Create", new { OpportunityID = model.OpportunityID });
                 }
                 else
-                    return View("Create");
+                    return View("Create", model);
             }
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in AddUpdate() method of Opportunity Controller page. ", ex);
                 ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
-                return View("Create");
+                return View("Create", model);
             }
         }
 
