@@ -418,3 +418,37 @@ INSERT INTO OpportunityFunnelStages (OpportunityTypeID, StageName, SortOrder)
     SELECT 4, s.name, s.n FROM unnest(ARRAY['Lead', 'Appraisal', 'Offer Made', 'Purchased', 'Declined']) WITH ORDINALITY s (name, n)
     ORDER BY 1, 3;
 INSERT INTO OpportunityRatings VALUES (1, 'Hot'), (2, 'Warm'), (3, 'Cold');
+
+-- Issue 7: the home-page banners and the banners at the bottom of the home page: the image (a file in
+-- HomePageBannerImage / HomeBottomBannerImage) and its state, and the text of each language.
+CREATE TABLE HomePageImages (
+    HomePageImageID serial PRIMARY KEY,
+    ImageName varchar(300),
+    IsActive boolean NOT NULL DEFAULT true,
+    IsDeleted boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE HomePageImageText (
+    HomePageImageID int NOT NULL REFERENCES HomePageImages,
+    LanguageID int NOT NULL,
+    Title varchar(300),
+    Description text,
+    LinkURL varchar(500),
+    PRIMARY KEY (HomePageImageID, LanguageID)
+);
+
+CREATE TABLE HomeBottomBanners (
+    HomeBottomBannerID serial PRIMARY KEY,
+    BackGroundImageName varchar(300),
+    IsActive boolean NOT NULL DEFAULT true,
+    IsDeleted boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE HomeBottomBannerText (
+    HomeBottomBannerID int NOT NULL REFERENCES HomeBottomBanners,
+    LanguageID int NOT NULL,
+    Title varchar(300),
+    Description text,
+    LinkURL varchar(500),
+    PRIMARY KEY (HomeBottomBannerID, LanguageID)
+);

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using ZENTEVEL.BE.Models;
+
 namespace ZENTEVEL.BE
 {
     /// <summary>
@@ -38,5 +41,7 @@ namespace ZENTEVEL.BE
         public string SortField1 { get; set; }
         public string SortField2 { get; set; }
         public string SortField3 { get; set; }
+        /// <summary>The filters that its public listing offers.</summary>
+        public List<SubcategoryFilter> lstFilters { get; set; } = new List<SubcategoryFilter>();
     }
 }

@@ -16,7 +16,7 @@ namespace ZENTEVEL.BLL
     public class CategorySubCategoryManagement
     {
         private const string CategorySql = "SELECT c.*, (SELECT count(*) FROM SubCategories s WHERE s.CategoryID = c.CategoryID) AS SubCategoryCount FROM Categories c ";
-        private const string SubCategorySql = "SELECT s.*, c.CategoryName, c.LanguageID, (SELECT count(*) FROM Items i WHERE i.SubCategoryID = s.SubCategoryID) AS ItemCount FROM SubCategories s JOIN Categories c ON c.CategoryID = s.CategoryID ";
+        internal const string SubCategorySql = "SELECT s.*, c.CategoryName, c.LanguageID, (SELECT count(*) FROM Items i WHERE i.SubCategoryID = s.SubCategoryID) AS ItemCount FROM SubCategories s JOIN Categories c ON c.CategoryID = s.CategoryID ";
 
         public CategoryManagementModel modelCategory { get; set; } = new CategoryManagementModel();
         public SubCategoryManagementModel modelSubCategory { get; set; } = new SubCategoryManagementModel();
