@@ -418,3 +418,42 @@ INSERT INTO OpportunityFunnelStages (OpportunityTypeID, StageName, SortOrder)
     SELECT 4, s.name, s.n FROM unnest(ARRAY['Lead', 'Appraisal', 'Offer Made', 'Purchased', 'Declined']) WITH ORDINALITY s (name, n)
     ORDER BY 1, 3;
 INSERT INTO OpportunityRatings VALUES (1, 'Hot'), (2, 'Warm'), (3, 'Cold');
+
+-- Issue 8: quotes (QuotationID the key, QuoteID the number the customer sees; QuoteFrom 1 Mastersys, 2 Website)
+-- and their items (ItemID: the item's stock number), the website's information requests, and the sales user
+-- that website quotes are made for (the CreatedBy setting of Web.config).
+CREATE SEQUENCE QuoteNumbers START 100001;
+CREATE TABLE Quotes (
+    QuotationID serial PRIMARY KEY,
+    QuoteID varchar(20) NOT NULL UNIQUE,
+    ContactID int REFERENCES Contacts,
+    AccountID int NOT NULL DEFAULT 0,
+    QuoteFrom int NOT NULL DEFAULT 1,
+    EstimateCloseDate timestamp,
+    CustomerComments text,
+    CustomerLink varchar(500),
+    CoverLetter text,
+    IsQuoteViewed boolean NOT NULL DEFAULT false,
+    LanguageID int NOT NULL DEFAULT 1,
+    CreatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedBy uuid,
+    UpdatedOn timestamp
+);
+CREATE TABLE QuoteItems (
+    QuoteItemID serial PRIMARY KEY,
+    QuotationID int NOT NULL REFERENCES Quotes ON DELETE CASCADE,
+    ItemID varchar(50) NOT NULL,
+    ItemDesc varchar(500),
+    QuotePrice numeric(12,2) NOT NULL DEFAULT 0
+);
+CREATE TABLE RequestInfo (
+    RequestInfoID serial PRIMARY KEY,
+    ContactID int REFERENCES Contacts,
+    APMOBJECTID varchar(50),
+    Comments text,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+INSERT INTO AspNetUsers (Id, UserName, Email) VALUES ('00000000-0000-0000-0000-000000000001', 'sales', 'sales@zentevel.local');
+INSERT INTO UserProfiles (UserID, FirstName, LastName, PhoneNo) VALUES ('00000000-0000-0000-0000-000000000001', 'Sam', 'Seller', '555-0199');
+INSERT INTO AspNetUserRoles SELECT '00000000-0000-0000-0000-000000000001', Id FROM AspNetRoles WHERE Name = 'Salesman';

@@ -61,6 +61,7 @@ namespace ZENTEVEL.Controllers
         }
 
         [Route("thank-you")]
+        [Route("Thanks-Request-More-Info")]
         public ActionResult Thankyou()
         {
             return View();

@@ -162,6 +162,7 @@ namespace ZENTEVEL.Controllers
             return lstQuoteitems;
         }
       
+        [Route("Thank-You-For-Your-Quote-Request")]
         public ActionResult Thankyou()
         {
             return View();

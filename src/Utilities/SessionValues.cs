@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Web.SessionState;
+using ZENTEVEL.BE.ViewModel;
 
 namespace ZENTEVEL.Utilities
 {
@@ -33,6 +36,45 @@ namespace ZENTEVEL.Utilities
         {
             get { return Convert.ToString(Session?["sellUsEqpPageSentReply"]); }
             set { Session["sellUsEqpPageSentReply"] = value; }
+        }
+
+        /// <summary>The website visitor's quote cart, keyed by stock number (APMOBJECTID); null until something is added.</summary>
+        public static Dictionary<string, ItemDetails> WebsiteQuoteItems
+        {
+            get { return Session?["WebsiteQuoteItems"] as Dictionary<string, ItemDetails>; }
+            set { Session["WebsiteQuoteItems"] = value; }
+        }
+
+        /// <summary>The items the visitor asks information about, kept as the quote cart is.</summary>
+        public static Dictionary<string, ItemDetails> WebsiteRequestItems
+        {
+            get { return Session?["WebsiteRequestItems"] as Dictionary<string, ItemDetails>; }
+            set { Session["WebsiteRequestItems"] = value; }
+        }
+
+        public static List<ItemDetails> GetWebsiteQuoteItems()
+        {
+            return WebsiteQuoteItems?.Values.ToList() ?? new List<ItemDetails>();
+        }
+
+        /// <summary>The item the visitor asks information about (an empty one when there is none).</summary>
+        public static ItemDetails GetWebsiteRequestItems()
+        {
+            return WebsiteRequestItems?.Values.FirstOrDefault() ?? new ItemDetails();
+        }
+
+        /// <summary>Removes an item from the quote cart and the information request; false when it was in neither.</summary>
+        public static bool RemoveItemFromWebsiteQuote(string APMOBJECTID)
+        {
+            bool inQuote = WebsiteQuoteItems?.Remove(APMOBJECTID ?? "") ?? false;
+            return (WebsiteRequestItems?.Remove(APMOBJECTID ?? "") ?? false) || inQuote;
+        }
+
+        /// <summary>Empties the quote cart and the information request.</summary>
+        public static void ClearWebsiteQuoteItems()
+        {
+            Session.Remove("WebsiteQuoteItems");
+            Session.Remove("WebsiteRequestItems");
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Web;
 using System.Web.Hosting;
@@ -65,9 +66,12 @@ namespace ZENTEVEL.Utilities
                     }
                     using (var client = new SmtpClient())
                     {
-                        if (client.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                        // Mono's SmtpClient does not read mailSettings: take the pickup folder from the section.
+                        var smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+                        if (smtp?.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
                         {
-                            client.PickupDirectoryLocation = MapPath(client.PickupDirectoryLocation);
+                            client.DeliveryMethod = smtp.DeliveryMethod;
+                            client.PickupDirectoryLocation = MapPath(smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);
                             Directory.CreateDirectory(client.PickupDirectoryLocation);
                         }
                         client.Send(message);
