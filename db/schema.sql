@@ -491,3 +491,48 @@ CREATE TABLE RequestInfo (
 INSERT INTO AspNetUsers (Id, UserName, Email) VALUES ('00000000-0000-0000-0000-000000000001', 'sales', 'sales@zentevel.local');
 INSERT INTO UserProfiles (UserID, FirstName, LastName, PhoneNo) VALUES ('00000000-0000-0000-0000-000000000001', 'Sam', 'Seller', '555-0199');
 INSERT INTO AspNetUserRoles SELECT '00000000-0000-0000-0000-000000000001', Id FROM AspNetRoles WHERE Name = 'Salesman';
+
+-- Issue 13: sell-your-equipment leads of a contact (SellUsReqStatusID 1 new, 2 processed, 3 deleted) with the
+-- equipment offered and the reply sent, the reply templates; "Email Us" requests (EmailUsStatusID 1 pending,
+-- 2 sent, 3 cancelled) with the sales person assigned (UserID) and their attachments (files in App_Data/EmailUsAttachments/).
+CREATE TABLE SellYourEquipment (
+    SellYourEquipmentID serial PRIMARY KEY,
+    ContactID int NOT NULL REFERENCES Contacts,
+    Description text,
+    SellUsReqStatusID int NOT NULL DEFAULT 1,
+    ReplySubject varchar(300),
+    ReplyMessage text,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE SellYourEquipmentItems (
+    SellYourEquipmentItemID serial PRIMARY KEY,
+    SellYourEquipmentID int NOT NULL REFERENCES SellYourEquipment ON DELETE CASCADE,
+    Manufacturer varchar(200),
+    ModelNo varchar(100),
+    Age varchar(50),
+    Quantity int NOT NULL DEFAULT 1
+);
+CREATE TABLE SellYourEquipmentMessages (
+    SellYourEquipmentMessageID serial PRIMARY KEY,
+    Name varchar(200) NOT NULL,
+    Subject varchar(300),
+    Message text,
+    CCEmail varchar(500),
+    BCCEmail varchar(500),
+    UserID uuid
+);
+CREATE TABLE EmailUs (
+    EmailUsID serial PRIMARY KEY,
+    ContactID int NOT NULL REFERENCES Contacts,
+    LanguageID int NOT NULL DEFAULT 1,
+    Comments text,
+    EmailUsStatusID int NOT NULL DEFAULT 1,
+    UserID uuid,
+    IsQuoted boolean NOT NULL DEFAULT false,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE EmailUsAttachments (
+    EmailUsAttachmentID serial PRIMARY KEY,
+    EmailUsID int NOT NULL REFERENCES EmailUs ON DELETE CASCADE,
+    FileName varchar(260) NOT NULL
+);

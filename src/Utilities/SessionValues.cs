@@ -38,6 +38,13 @@ namespace ZENTEVEL.Utilities
             set { Session["sellUsEqpPageSentReply"] = value; }
         }
 
+        /// <summary>The reply last composed for an "Email Us" request; emptied when the request list is loaded.</summary>
+        public static string EmailUsComments
+        {
+            get { return Convert.ToString(Session?["EmailUsComments"]); }
+            set { Session["EmailUsComments"] = value; }
+        }
+
         /// <summary>The website visitor's quote cart, keyed by stock number (APMOBJECTID); null until something is added.</summary>
         public static Dictionary<string, ItemDetails> WebsiteQuoteItems
         {

@@ -104,12 +104,12 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     }
                     else
                     {
-                        return RedirectToAction("SellUsList", new { ControllerName = "admin" });
+                        return RedirectToAction("AssignmentList", new { ControllerName = "admin" });
                     }
                 }
                 else
                 {
-                    return RedirectToAction("SellUsList", new { ControllerName = "admin" });
+                    return RedirectToAction("AssignmentList", new { ControllerName = "admin" });
                 }
             }
             catch (Exception ex)
