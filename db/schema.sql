@@ -472,7 +472,13 @@ CREATE TABLE Quotes (
     CreatedBy uuid,
     CreatedOn timestamp NOT NULL DEFAULT now(),
     UpdatedBy uuid,
-    UpdatedOn timestamp
+    UpdatedOn timestamp,
+    QuoteStatusID int NOT NULL DEFAULT 1,
+    CRMStatusID int,
+    InterestTypeID int REFERENCES OpportunityTypes,
+    OpportunityFunnelStageID int REFERENCES OpportunityFunnelStages,
+    CcList varchar(500),
+    IsPizzaQuote boolean NOT NULL DEFAULT false
 );
 CREATE TABLE QuoteItems (
     QuoteItemID serial PRIMARY KEY,
@@ -491,3 +497,23 @@ CREATE TABLE RequestInfo (
 INSERT INTO AspNetUsers (Id, UserName, Email) VALUES ('00000000-0000-0000-0000-000000000001', 'sales', 'sales@zentevel.local');
 INSERT INTO UserProfiles (UserID, FirstName, LastName, PhoneNo) VALUES ('00000000-0000-0000-0000-000000000001', 'Sam', 'Seller', '555-0199');
 INSERT INTO AspNetUserRoles SELECT '00000000-0000-0000-0000-000000000001', Id FROM AspNetRoles WHERE Name = 'Salesman';
+
+-- Issue 9: where quotes come from (Utilities.eQuoteForm), CRM statuses, notes. Quotes.QuoteStatusID is Utilities.eQuoteStatus;
+-- a quote's interest and funnel stage are an opportunity type and stage (issue 12); IsPizzaQuote marks dealer quotes.
+CREATE TABLE QuoteFrom (
+    QuoteFromID int PRIMARY KEY,
+    QuoteFromName varchar(50) NOT NULL
+);
+INSERT INTO QuoteFrom VALUES (1, 'Mastersys'), (2, 'Website'), (3, 'Call'), (4, 'Email');
+CREATE TABLE CRMStatuses (
+    CRMStatusID int PRIMARY KEY,
+    StatusName varchar(50) NOT NULL
+);
+INSERT INTO CRMStatuses VALUES (1, 'Open'), (2, 'Won'), (3, 'Lost');
+CREATE TABLE QuoteNotes (
+    QuoteNoteID serial PRIMARY KEY,
+    QuotationID int NOT NULL REFERENCES Quotes ON DELETE CASCADE,
+    Notes text NOT NULL,
+    CreatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now()
+);

@@ -19,6 +19,16 @@ namespace ZENTEVEL.BE
         public Guid? CreatedBy { get; set; }
         public Guid UpdatedBy { get; set; }
         public DateTime CreatedOn { get; set; }
+        /// <summary>Utilities.eQuoteStatus; the interest is an OpportunityTypes row, the stage an OpportunityFunnelStages row.</summary>
+        public int QuoteStatusID { get; set; } = 1;
+        public int? CRMStatusID { get; set; }
+        public int? InterestTypeID { get; set; }
+        public int? OpportunityFunnelStageID { get; set; }
+        public string CcList { get; set; }
+        public bool IsPizzaQuote { get; set; }
+        public string CustomerName { get; set; }
+        public string CompanyName { get; set; }
+        public string SalesmanName { get; set; }
     }
 
     /// <summary>An item of a quote: ItemID is the item's stock number (APMOBJECTID).</summary>
@@ -28,5 +38,43 @@ namespace ZENTEVEL.BE
         public string ItemID { get; set; }
         public string ItemDesc { get; set; }
         public decimal QuotePrice { get; set; }
+    }
+
+    public class QuoteNote
+    {
+        public int QuoteNoteID { get; set; }
+        public int QuotationID { get; set; }
+        public string Notes { get; set; }
+        public string CreatedBy { get; set; }
+        public string CreatedByName { get; set; }
+        public DateTime CreatedOn { get; set; }
+    }
+
+    public class QuoteFrom
+    {
+        public int QuoteFromID { get; set; }
+        public string QuoteFromName { get; set; }
+    }
+
+    public class CRMStatus
+    {
+        public int CRMStatusID { get; set; }
+        public string StatusName { get; set; }
+    }
+
+    public class Salesman
+    {
+        public Guid UserID { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public int PendingQuotes { get; set; }
+        public int ProcessedQuotes { get; set; }
+    }
+
+    public class QuoteInterestType
+    {
+        public string InterestName { get; set; }
+        public string StageName { get; set; }
+        public int QuoteCount { get; set; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.SessionState;
+using ZENTEVEL.BE;
 using ZENTEVEL.BE.ViewModel;
 
 namespace ZENTEVEL.Utilities
@@ -76,5 +77,39 @@ namespace ZENTEVEL.Utilities
             Session.Remove("WebsiteQuoteItems");
             Session.Remove("WebsiteRequestItems");
         }
+
+        /// <summary>The items of the quote edited in the admin area, keyed by stock number (ItemID).</summary>
+        public static Dictionary<string, QuoteItem> AdminQuoteItems
+        {
+            get { return Session?["AdminQuoteItems"] as Dictionary<string, QuoteItem>; }
+            set { Session["AdminQuoteItems"] = value; }
+        }
+
+        public static Dictionary<string, ItemDetails> WebCatQuoteItems
+        {
+            get { return Session?["WebCatQuoteItems"] as Dictionary<string, ItemDetails>; }
+            set { Session["WebCatQuoteItems"] = value; }
+        }
+
+        public static List<QuoteItem> GetAdminQuoteItems() => AdminQuoteItems?.Values.ToList() ?? new List<QuoteItem>();
+
+        public static void SetAdminQuoteItems(List<QuoteItem> items)
+        {
+            var held = AdminQuoteItems ?? (AdminQuoteItems = new Dictionary<string, QuoteItem>());
+            items.Where(i => !held.ContainsKey(i.ItemID)).ToList().ForEach(i => held[i.ItemID] = i);
+        }
+
+        public static void AddItemsToAdminQuote(IEnumerable<ItemDetails> items) => SetAdminQuoteItems(items.Select(i =>
+            new QuoteItem { ItemID = i.APMOBJECTID, ItemDesc = i.APMOBJECTDESCRIPTION, QuotePrice = i.NFAARONASKINGPRICE ?? 0 }).ToList());
+
+        public static void GetWebCatQuoteItemsIntoAdminQuote() => AddItemsToAdminQuote(WebCatQuoteItems?.Values ?? Enumerable.Empty<ItemDetails>());
+
+        public static bool RemoveItemFromAdminQuote(string itemID) => AdminQuoteItems?.Remove(itemID ?? "") ?? false;
+
+        public static bool RemoveItemFromWebCatQuote(string APMOBJECTID) => WebCatQuoteItems?.Remove(APMOBJECTID ?? "") ?? false;
+
+        public static void ClearAdminQuoteItems() => Session.Remove("AdminQuoteItems");
+
+        public static void ClearWebCatQuoteItems() => Session.Remove("WebCatQuoteItems");
     }
 }

@@ -23,6 +23,12 @@ namespace ZENTEVEL.BE.ViewModel
         public bool IsActive { get; set; } = true;
         public int SortOrder { get; set; }
         public bool IsAddedToCart { get; set; }
+        public string CategoryName { get; set; }
+        public string SubCategoryName { get; set; }
+        /// <summary>The values of the specifications named by the sub-category's sort fields.</summary>
+        public string SortField1 { get; set; }
+        public string SortField2 { get; set; }
+        public string SortField3 { get; set; }
         public string ErrorMessage { get; set; }
         /// <summary>Comma-separated names of the chosen image / attachment files to store (empty: all of them).</summary>
         public string FilesToBeUploaded { get; set; }

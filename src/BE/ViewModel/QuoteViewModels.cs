@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web.Mvc;
 
 namespace ZENTEVEL.BE.ViewModel
 {
@@ -36,6 +37,30 @@ namespace ZENTEVEL.BE.ViewModel
         public List<QuoteItem> QuoteItems { get; set; } = new List<QuoteItem>();
         public ContactViewModel ContactDetails { get; set; } = new ContactViewModel();
         public UserBE SalesUserDetails { get; set; }
+        public List<OpportunityTypeBE> inetrestTypes { get; set; }
+        public List<OpportunityFunnelStage> lstOpportunityFunnelStage { get; set; }
+        public List<CRMStatus> lstStatus { get; set; }
+        public List<QuoteNote> lsNotes { get; set; } = new List<QuoteNote>();
+    }
+
+    public class QuoteListViewModel
+    {
+        public int QuoteStatusID { get; set; }
+        public int QuoteFromID { get; set; }
+        public bool IsEbayLead { get; set; }
+        public string View { get; set; }
+        public List<SelectListItem> QuoteFromList { get; set; }
+        public List<SelectListItem> QuoteStatusList { get; set; }
+        public List<Quote> QuoteList { get; set; }
+        public List<QuoteInterestType> QuoteInterests { get; set; }
+        public List<Salesman> UsersSalesQuoteDetails { get; set; }
+    }
+
+    public class SalesmanReassignmentViewModel
+    {
+        public ContactInformation ContactDetail { get; set; }
+        public ContactInformation SalesmanDetail { get; set; }
+        public string Url { get; set; }
     }
 
     /// <summary>The website's quote request: the contact form and the visitor's cart.</summary>

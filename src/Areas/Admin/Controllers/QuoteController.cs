@@ -356,7 +356,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     quoteDetails.ContactDetails = QuoteBLL.GetCotactDetails(contactID);
                     string toName = string.Empty;
                     string emailContent = QuoteBLL.GetNoQuoteEmailText(quoteDetails, responseText, ref toName);
-                    if (Utility.SendMail(toName, quoteDetails.ContactDetails.Email, string.Empty, string.Empty, emailSubject, emailContent, true))
+                    if (Utility.SendMail(Utility.GetWebConfigVar("MailFrom"), quoteDetails.ContactDetails.Email, string.Empty, string.Empty, emailSubject, emailContent, true))
                     {
                         QuoteBLL.UpdateQuoteStatusOnNoQuote(quoteDetails.Quote.QuotationID);
                     }
@@ -450,7 +450,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 var routeData = new RouteData();
                 routeData.Values.Add("controller", controllerName);
 
-                var controllerContext = new ControllerContext(new HttpContextWrapper(new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))),
+                var controllerContext = new ControllerContext(new HttpContextWrapper(System.Web.HttpContext.Current ?? new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))),
                                                                routeData, new QuoteController());
 
                 var razor = new RazorViewEngine();
