@@ -42,7 +42,6 @@ namespace ZENTEVEL.BE
 
     public class QuoteNote
     {
-        public int QuoteNoteID { get; set; }
         public int QuotationID { get; set; }
         public string Notes { get; set; }
         public string CreatedBy { get; set; }
