@@ -450,7 +450,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 var routeData = new RouteData();
                 routeData.Values.Add("controller", controllerName);
 
-                var controllerContext = new ControllerContext(new HttpContextWrapper(new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))),
+                var controllerContext = new ControllerContext(new HttpContextWrapper(System.Web.HttpContext.Current ?? new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))),
                                                                routeData, new QuoteController());
 
                 var razor = new RazorViewEngine();
