@@ -478,7 +478,8 @@ CREATE TABLE Quotes (
     InterestTypeID int REFERENCES OpportunityTypes,
     OpportunityFunnelStageID int REFERENCES OpportunityFunnelStages,
     CcList varchar(500),
-    IsPizzaQuote boolean NOT NULL DEFAULT false
+    IsPizzaQuote boolean NOT NULL DEFAULT false,
+    DealerId int REFERENCES Contacts -- issue 10: the dealer's contact a dealer quote (IsPizzaQuote) is passed to
 );
 CREATE TABLE QuoteItems (
     QuoteItemID serial PRIMARY KEY,

@@ -26,6 +26,8 @@ namespace ZENTEVEL.BE
         public int? OpportunityFunnelStageID { get; set; }
         public string CcList { get; set; }
         public bool IsPizzaQuote { get; set; }
+        /// <summary>The contact (of a dealer's account) a dealer quote is passed to.</summary>
+        public int? DealerId { get; set; }
         public string CustomerName { get; set; }
         public string CompanyName { get; set; }
         public string SalesmanName { get; set; }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ZENTEVEL.BE.ViewModel;
 using ZENTEVEL.DAL;
 
@@ -6,6 +8,16 @@ namespace ZENTEVEL.BLL
     /// <summary>Contacts (Contacts) as the website's request forms store them.</summary>
     public class Contact
     {
+        /// <summary>The contacts GetContactsForAccount found, and the first of them (null when none).</summary>
+        public List<ContactViewModel> ContactList { get; set; } = new List<ContactViewModel>();
+        public ContactViewModel contact { get; set; }
+
+        public void GetContactsForAccount(int accountID)
+        {
+            ContactList = DataAccess.Query<ContactViewModel>("SELECT * FROM Contacts WHERE AccountID = @accountID ORDER BY LastName, FirstName", new { accountID });
+            contact = ContactList.FirstOrDefault();
+        }
+
         /// <summary>Inserts the contact (ContactID 0) or updates it; sets ContactID, and ErrorNo to 0 when it was stored, else 1.</summary>
         public void AddUpdateContact(ContactViewModel c)
         {

@@ -117,6 +117,12 @@ namespace ZENTEVEL.BLL
         public static List<Quote> GetQuotationsListForView(Guid userID, int languageID, int quoteStatus, int interestID, bool wantsAll, int salesRep, int pageSize) =>
             ListQuotes("q.CreatedBy = @userID AND QuoteStatusID = @quoteStatus AND @interestID IN (0, InterestTypeID)", new { userID, languageID, quoteStatus, interestID });
 
+        public static List<Quote> GetPizzaQuotationsList(int languageID, QuoteListViewModel model) =>
+            ListQuotes("IsPizzaQuote AND @QuoteStatusID IN (0, QuoteStatusID) AND @QuoteFromID IN (0, QuoteFrom)", new { languageID, model.QuoteStatusID, model.QuoteFromID });
+
+        public static bool SaveDealerInformation(int dealerId, string quoteId) =>
+            DataAccess.Execute("UPDATE Quotes SET DealerId = @dealerId WHERE QuoteID = @quoteId", new { dealerId, quoteId }) > 0;
+
         /// <summary>A sales person's quotes of a status, or (0) all no longer pending.</summary>
         public static List<Quote> GetProcessedQuotationsList(int languageID, Guid userID, string searchString, string whichColumn, string sortDir, string sortCol,
             int interestID, bool wantsAll, int flag, int quoteStatus, int salesRep, int pageSize, int? customerID, bool isPizzaQuote) =>

@@ -63,6 +63,17 @@ namespace ZENTEVEL.BE.ViewModel
         public string Url { get; set; }
     }
 
+    /// <summary>What the mail passing a dealer quote to the dealer shows.</summary>
+    public class PizzaMasterQuoteEmailViewModel
+    {
+        public ContactInformation ContactDetail { get; set; }
+        public ContactInformation SalesmanDetail { get; set; }
+        public ContactInformation DealerDetail { get; set; }
+        public List<QuoteItem> QuoteItems { get; set; }
+        public List<QuoteNote> Notes { get; set; }
+        public Quote Quote { get; set; }
+    }
+
     /// <summary>The website's quote request: the contact form and the visitor's cart.</summary>
     public class RquestQuoteViewModel
     {
