@@ -554,11 +554,47 @@ CREATE TABLE CRMStatuses (
     CRMStatusID int PRIMARY KEY,
     StatusName varchar(50) NOT NULL
 );
-INSERT INTO CRMStatuses VALUES (1, 'Open'), (2, 'Won'), (3, 'Lost');
+INSERT INTO CRMStatuses VALUES (1, 'Open'), (2, 'Won'), (3, 'Lost'), (4, 'Order Confirmed');
 CREATE TABLE QuoteNotes (
     QuoteNoteID serial PRIMARY KEY,
     QuotationID int NOT NULL REFERENCES Quotes ON DELETE CASCADE,
     Notes text NOT NULL,
     CreatedBy uuid,
     CreatedOn timestamp NOT NULL DEFAULT now()
+);
+
+-- Issue 11: sales orders made from quotes (Status 1 pending, 2 processed), their items (ItemID: the stock number)
+-- and their billing and shipping addresses, made before the order and tied to it when it is saved.
+CREATE TABLE SalesOrders (
+    SalesOrderID serial PRIMARY KEY,
+    QuotationID int REFERENCES Quotes ON DELETE SET NULL,
+    ContactID int REFERENCES Contacts,
+    Status int NOT NULL DEFAULT 1,
+    IsDeleted boolean NOT NULL DEFAULT false,
+    DeletedBy uuid,
+    CreatedBy uuid,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    UpdatedOn timestamp
+);
+CREATE TABLE SalesOrderItems (
+    SalesOrderItemID serial PRIMARY KEY,
+    SalesOrderID int NOT NULL REFERENCES SalesOrders ON DELETE CASCADE,
+    ItemID varchar(50) NOT NULL,
+    ItemDesc varchar(500),
+    QuotePrice numeric(12,2) NOT NULL DEFAULT 0
+);
+CREATE TABLE SalesOrderAddresses (
+    AddressID serial PRIMARY KEY,
+    SalesOrderID int REFERENCES SalesOrders ON DELETE CASCADE,
+    IsShipping boolean NOT NULL,
+    FirstName varchar(100),
+    LastName varchar(100),
+    CompanyName varchar(200),
+    Email varchar(200),
+    Phone varchar(50),
+    Address1 varchar(200),
+    City varchar(100),
+    StateName varchar(100),
+    Zip varchar(20),
+    CountryName varchar(100)
 );

@@ -118,5 +118,24 @@ namespace ZENTEVEL.Utilities
         public static void ClearAdminQuoteItems() => Session.Remove("AdminQuoteItems");
 
         public static void ClearWebCatQuoteItems() => Session.Remove("WebCatQuoteItems");
+
+        /// <summary>The items of the sales order being made or edited in the admin area, keyed by stock number (ItemID).</summary>
+        public static Dictionary<string, QuoteItem> AdminSalesOrderItems
+        {
+            get { return Session?["AdminSalesOrderItems"] as Dictionary<string, QuoteItem>; }
+            set { Session["AdminSalesOrderItems"] = value; }
+        }
+
+        public static List<QuoteItem> GetAdminSalesOrderItems() => AdminSalesOrderItems?.Values.ToList() ?? new List<QuoteItem>();
+
+        public static void SetAdminSalesOrderItems(List<QuoteItem> items)
+        {
+            var held = AdminSalesOrderItems ?? (AdminSalesOrderItems = new Dictionary<string, QuoteItem>());
+            items.Where(i => !held.ContainsKey(i.ItemID)).ToList().ForEach(i => held[i.ItemID] = i);
+        }
+
+        public static bool RemoveItemFromAdminSalesOrder(string itemID) => AdminSalesOrderItems?.Remove(itemID ?? "") ?? false;
+
+        public static void ClearAdminSalesOrder() => Session.Remove("AdminSalesOrderItems");
     }
 }

@@ -255,7 +255,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 var routeData = new RouteData();
                 routeData.Values.Add("controller", controllerName);
-                var controllerContext = new ControllerContext(new HttpContextWrapper(new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))), routeData, new SalesOrderController());
+                var controllerContext = new ControllerContext(new HttpContextWrapper(System.Web.HttpContext.Current ?? new HttpContext(new HttpRequest(null, "http://google.com", null), new HttpResponse(null))), routeData, new SalesOrderController());
                 var razorViewEngine = new RazorViewEngine();
                 var razorViewResult = razorViewEngine.FindView(controllerContext, viewName, "", false);
                 var viewContext = new ViewContext(controllerContext, razorViewResult.View, new ViewDataDictionary(viewData), new TempDataDictionary(), sw);
