@@ -120,3 +120,35 @@ def test_login_rejects_wrong_password(admin):
     site, response = login(ADMIN["UserName"], "wrong-password")
     assert response.url.endswith("/Account/Login") and "Invalid login attempt." in response.text
     assert "Sales (" not in site.get("/Admin/DashBoard/Index").text
+
+
+def test_edit_keeps_a_new_photo_on_the_next_save(admin):
+    user = add_user(admin)[1]
+    uid, photo = user_id(user["UserName"]), uuid.uuid4().hex + ".png"
+    form = {"objUserDetails.UserId": uid, "objUserDetails.UserName": user["UserName"], "objUserDetails.Email": user["Email"],
+            "objUserDetails.Password": user["Password"], "objUserDetails.Image": "", "UserRoles": "Salesman"}
+    page = post_form(admin, "/Admin/User/UserDetails", form, files={"postedFile": (photo, b"png")}, page="/Admin/User/Edit/" + uid).text
+    form["objUserDetails.Image"] = re.search(r'name="objUserDetails.Image" type="hidden" value="([^"]*)"', page).group(1)
+    post_form(admin, "/Admin/User/UserDetails", dict(form, **{"objUserDetails.Phone": "555-0102"}), page="/Admin/User/Edit/" + uid)
+    assert sql("SELECT Image, PhoneNo FROM UserProfiles WHERE UserID = %s", uid) == [[photo, "555-0102"]]
+
+
+def test_form_errors_keep_every_role(admin):
+    roles = sorted(row[0] for row in sql("SELECT Name FROM AspNetRoles"))
+    offered = lambda page: sorted(re.findall(r"<option[^>]*>([^<]*)</option>", page.text))
+    user = add_user(admin)[1]
+    assert offered(add_user(admin, UserName="")[0]) == roles
+    assert offered(add_user(admin, UserName=user["UserName"])[0]) == roles
+    uid = user_id(user["UserName"])
+    assert offered(post_form(admin, "/Admin/User/UserDetails", {"objUserDetails.UserId": uid, "objUserDetails.Email": "",
+                                                                "UserRoles": "Admin"}, page="/Admin/User/Edit/" + uid)) == roles
+
+
+def test_sign_in_outlives_the_session(admin):
+    user = add_user(admin)[1]
+    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 33, "UserID": user_id(user["UserName"]), "IsChecked": "true"})
+    cid = sql("INSERT INTO Contacts (FirstName, LastName) VALUES ('Ann', 'Lee') RETURNING ContactID")[0][0]
+    site = login(user["UserName"], user["Password"])[0]
+    site.cookies.pop("ASP.NET_SessionId")
+    assert "Sales (1)" in site.get("/Admin/DashBoard/Index").text
+    assert site.get("/Admin/Quote/Create", params={"contactID": cid}).status_code == 200

@@ -154,7 +154,6 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     }
                     else
                     {
-                        ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
                         AddErrors(result);
                     }
 
@@ -165,6 +164,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in AddNew() method of User Controller page. ", ex);
             }
             // If we got this far, something failed, redisplay form
+            ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
             return View(model);
         }
 
@@ -286,6 +286,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                             string path = Path.Combine(Server.MapPath("~/Content/img/ProfilePhotos/"), fileName); //Getting Path
                             postedFile.SaveAs(path);  //Saving Image to Physical Directory  
                             model.objUserDetails.Image = objUserBE.Image;
+                            ModelState.Remove("objUserDetails.Image"); // the re-shown form carries the stored name, not the posted one
                         }
 
                         _BLL.AddUpdateUser(objUserBE);
@@ -299,8 +300,6 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     }
                     else
                     {
-                        ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
-
                         AddErrors(Convert.ToString(updateResult));
                     }
 
@@ -311,6 +310,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in UserDetails() method of User Controller page. ", ex);
             }
             // If we got this far, something failed, redisplay form
+            ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
             return View(model);
         }
 
