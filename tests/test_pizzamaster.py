@@ -23,7 +23,7 @@ def pizza_quote(admin, **fields):
 
 def test_create_and_edit_a_dealer_quote(admin):
     answer, qid, quote, _, item = pizza_quote(admin)
-    assert all(t in answer.text for t in ("Quote  added", "Send to dealer", item, 'name="Quote.IsPizzaQuote" value="true"'))
+    assert all(t in answer.text for t in ("Quote  added", 'value="send to dealer" hidden="hidden"', item, 'name="Quote.IsPizzaQuote" value="true"'))
     assert sql("SELECT IsPizzaQuote, QuoteFrom FROM Quotes WHERE QuotationID = %s", qid) == [["t", "3"]]
 
 
@@ -32,7 +32,8 @@ def test_list_counts_and_processed_filter(admin):
     admin.post("/Admin/Quote/ReassignQuote", data={"quoteId": quote, "userId": SALES["userID"]}, headers={"Referer": "http://x/"})
     page = admin.get(P + "Index").text
     assert quote in page and "PizzaMaster/Edit?quotationID=%d" % qid in page and "Processed quotes" not in page
-    assert "isPizzaQuote=True" in page and re.search(r"Qualified [1-9]", page) and re.search(r"Sam Seller</a>.*\n.*>[1-9]\d* pending", page)
+    assert "isPizzaQuote=True" in page and re.search(r"Qualified [1-9]", page) and re.search(r"<td>Sam Seller</td><td>[1-9]\d* pending</td>", page)
+    assert "GetPendingQuotationsListByUser" not in page and "GetQuoteInterestDetailsByUser" not in page
     assert quote not in admin.get("/Admin/Quote/GetAll").text
     sql("UPDATE Quotes SET QuoteStatusID = 2 WHERE QuotationID = %s", qid)
     for status_id, shown in ((1, False), (2, True)):
@@ -50,7 +51,8 @@ def test_dealer_contacts_and_send_to_dealer(admin, mailbox):
         assert "<tr>" not in admin.get(P + "GetContactsForAccount", params={"accountID": empty}).text
     assert admin.get(P + "SaveDealerInformation", params={"dealerId": dealer, "quoteId": quote}).json() == {"type": True}
     assert admin.get(P + "GetDealerInformation", params={"dealerId": dealer}).json()["result"]["EmailAddress"] == "dan@dealer.example"
-    assert "Dealer: Dan Dealer" in admin.get(P + "Edit", params={"quotationID": qid}).text
+    page = admin.get(P + "Edit", params={"quotationID": qid}).text
+    assert "Dealer: Dan Dealer" in page and 'value="send to dealer">' in page
     get(admin, "AddNotesForQuote", QuotationID=qid, Notes="Wants delivery")
     answer = admin.post(P + "Create", data={"Quote.QuotationID": qid, "Quote.QuoteID": quote, "Quote.DealerId": dealer, "action": "send to dealer"})
     assert "Quote sent and status updated successfully!!" in answer.text and status(qid) == "2"

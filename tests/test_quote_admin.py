@@ -1,4 +1,6 @@
+import json
 import re
+import subprocess
 
 from conftest import body, sql
 from test_item import PNG, add_item, category, spec, uid
@@ -20,6 +22,13 @@ def save(admin, cid, **fields):
     answer = admin.post(Q + "Create", data=dict({"Quote.ContactID": cid, "quotefrom": 3, "action": "save"}, **fields))
     qid = int(re.search(r"Edit\?quotationID=(\d+)$", answer.url).group(1))
     return answer, qid, sql("SELECT QuoteID FROM Quotes WHERE QuotationID = %s", qid)[0][0]
+
+
+def clicked(page, label, **fields):
+    """Runs the onclick of the page's button `label` in node, the named fields holding the values; returns the URL it asks for."""
+    script = "let url; const go = u => url = u;" + "".join("const %s = {value: %s};" % (k, json.dumps(v)) for k, v in fields.items())
+    script += re.search(r'onclick="([^"]*)">%s<' % label, page).group(1) + "; console.log(url)"
+    return subprocess.run(["node", "-e", script], capture_output=True, text=True, check=True).stdout.strip()
 
 
 def new_quote(admin, **fields):
@@ -47,6 +56,9 @@ def test_create_items_save_convert_notes_and_delete(admin):
     save(admin, cid, action="convert quote", **{"Quote.QuotationID": qid, "Quote.QuoteID": quote})
     assert status(qid) == "2"
     assert get(admin, "AddNotesForQuote", QuotationID=qid, Notes="Called").json() == {"result": True}
+    assert admin.get(Q + clicked(answer.text, "Add note", note="Tue & Wed 10% off")).json() == {"result": True}
+    assert clicked(answer.text, "Add items", stock="A&B").startswith("AddItemToQuote?APMObjectIDs=A%26B")
+    assert "Site Admin: Tue &amp; Wed 10% off" in get(admin, "GetNoteList", quotationID=qid).text
     assert "Site Admin: Called" in get(admin, "GetNoteList", quotationID=qid).text
     assert "sales person: Site Admin" in get(admin, "GetQuoteDetailsPreview", QuotationID=qid).text
     assert {"QuoteFromID": 3, "QuoteFromName": "Call"} in get(admin, "GetQuoteFrom").json()

@@ -65,6 +65,7 @@ def test_list_by_status_and_delete(admin):
     sql("UPDATE SalesOrders SET Status = 2 WHERE SalesOrderID = %s", so)
     assert row in admin.post(S + "GetSalesOrderList", data={"SalesOrderStatusID": 2}).text
     assert "Record Deleted Successfully" in get(admin, "DeleteSalesOrder", SalesOrderID=so).text
-    assert sql("SELECT IsDeleted FROM SalesOrders WHERE SalesOrderID = %s", so) == [["t"]]
+    assert sql("SELECT IsDeleted, DeletedBy = (SELECT Id FROM AspNetUsers WHERE UserName = 'admin') FROM SalesOrders WHERE SalesOrderID = %s",
+               so) == [["t", "t"]]
     assert "Something went wrong" in get(admin, "DeleteSalesOrder", SalesOrderID=0).text
     assert 'name="SalesOrderBillingAddress.SOBillingAddressID" type="hidden" value=""' in get(admin, "SaveSalesOrderDeatils").text

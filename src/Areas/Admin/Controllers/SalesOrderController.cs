@@ -162,6 +162,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SalesOrderServices objSalesOrderServices = new SalesOrderServices();
                 SalesOrderDetails objSalesOrderDetails = new SalesOrderDetails();
+                objSalesOrderDetails.SalesOrder.DeletedBy = SessionValues.LoggedInUserID;
                 objSalesOrderServices.UpdateIsDeletedOfSalesOrder(SalesOrderID, objSalesOrderDetails.SalesOrder.DeletedBy);
                 TempData["DeleteMessage"] = "Record Deleted Successfully !";
             }
