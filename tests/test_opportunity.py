@@ -103,3 +103,15 @@ def test_notes_add_and_empty_note_adds_nothing(admin):
     admin.post(O + "AddNote", data={"Note": "", "OpportunityID": oid})
     admin.post(O + "AddNote", data={"Note": "lost", "OpportunityID": 0})
     assert sql("SELECT Notes FROM OpportunityNotes WHERE OpportunityID IN (%s, 0)", oid) == [["Called the chef"]]
+
+
+def test_refused_value_shows_the_form_again_with_contact_lists_and_posted_values(admin):
+    cid, last = new_contact()
+    _, oid = save(admin, OpportunityID=0, ContactID=cid, Topic="Fryers", OpportunityTypeID=1)
+    admin.post(O + "AddNote", data={"Note": "Called the chef", "OpportunityID": oid})
+    page = admin.post(O + "AddUpdate", data=dict(OpportunityID=oid, ContactID=cid, Topic="Ovens", OpportunityTypeID=2, RatingID=3,
+                                                 UserID=admin_id(), EstimateRevenue="lots", OpportunityFunnelStageID=stage_id(2, "Won"))).text
+    assert "The value &#39;lots&#39; is not valid" in page and "Contact: Ann %s, Diner Co" % last in page and "Called the chef" in page
+    assert all(t in page for t in ('<option selected="selected" value="2">Used Equipment</option>', '<option selected="selected" value="3">Cold</option>',
+                                   '<option selected="selected" value="%s">admin</option>' % admin_id(), 'value="Ovens"', 'value="lots"',
+                                   'data-v="%s"' % stage_id(2, "Won")))

@@ -32,7 +32,7 @@ def test_lead_list_details_delete_trash(admin):
     assert S + "AssignmentList?" in admin.get(S + "Details?SellYourEquipmentID=0").url
     assert admin.get(S + "Delete?SellYourEquipmentID=0&Status=1").status_code == 400
     answer = admin.get(S + "Delete", params={"SellYourEquipmentID": a, "Status": 1}).text
-    assert "<table>" in answer and "<html" not in answer and status(lead=a) == "3"
+    assert "<table>" in answer and "<html" not in answer and "Email Response Cancelled !" in answer and status(lead=a) == "3"
     assert admin.post(S + "MoveToTrash", data={"SellYourEquipmentID": b}).json() == {"isSuccess": True}
     assert status(lead=b) == "3" and ann in admin.get(S + "GetAssignmentList?Status=3").text
 
@@ -68,7 +68,8 @@ def test_email_us_list_and_cancel(admin):
     rid, _, ann = new_request()
     assert ann in admin.get(R + "EmailUsList").text and ann in admin.get(R + "GetEmailUsList?Status=1").text
     assert admin.get(R + "Delete?EmailUsID=0&Status=1").status_code == 400
-    assert ann not in admin.get(R + "Delete", params={"EmailUsID": rid, "Status": 1}).text and status(request=rid) == "3"
+    answer = admin.get(R + "Delete", params={"EmailUsID": rid, "Status": 1}).text
+    assert ann not in answer and "Email Response Cancelled !" in answer and status(request=rid) == "3"
 
 
 def test_email_us_details_and_reply(admin, mailbox):
@@ -85,6 +86,8 @@ def test_email_us_details_and_reply(admin, mailbox):
     assert "Sent to Customer Successfully" in admin.post(R + "SendReply", data=dict(form, ReplyComment="Yes, " + ann)).json()
     [mail] = [m for m in mailbox() if "Yes, " + ann in body(m)]
     assert mail["To"] == "ann@example.com" and "Dear " + ann in body(mail) and "Mixers?" in body(mail) and status(request=rid) == "2"
+    admin.get(R + "EmailUsList")
+    assert '<textarea name="ReplyComment"></textarea>' in admin.get(R + "EmailUsDetails?EmailUsID=%s" % new_request()[0]).text
 
 
 def test_email_us_assign_and_convert_to_quote(admin):

@@ -124,7 +124,17 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     return RedirectToAction("Create", new { OpportunityID = model.OpportunityID });
                 }
                 else
+                {
+                    // The form again with the contact and lists of the GET Create, keeping the posted values
+                    Opportunity objOpportunity = new Opportunity();
+                    objOpportunity.GetOpportunityDetails(model.ContactID, model.OpportunityID);
+                    OpportunityBE stored = objOpportunity.objOpportunityBE;
+                    model.FirstName = stored.FirstName; model.LastName = stored.LastName; model.CompanyName = stored.CompanyName;
+                    model.Email = stored.Email; model.Phone = stored.Phone;
+                    model.lstOpportunityTypes = stored.lstOpportunityTypes; model.lstRatings = stored.lstRatings; model.lstUsers = stored.lstUsers;
+                    model.lstProducts = stored.lstProducts; model.lstNotes = stored.lstNotes; model.objProduct = stored.objProduct;
                     return View("Create", model);
+                }
             }
             catch (Exception ex)
             {
