@@ -22,7 +22,7 @@ CREATE TABLE Contacts (
     UpdatedOn timestamp
 );
 
--- Issue 16: staff profiles, the staff page text and the video library
+-- staff profiles, the staff page text and the video library
 CREATE TABLE StaffProfilePage (
     PageTitle varchar(200),
     PageDescription text
@@ -53,7 +53,7 @@ CREATE TABLE VideoLibrary (
     UpdatedOn timestamp
 );
 
--- Issue 14: manufacturers, their document library (files in DocLibProcessedNetworkFolder) and notes;
+-- manufacturers, their document library (files in DocLibProcessedNetworkFolder) and notes;
 -- general documents (files in GeneralDocuments). FileName is the stored file's name in its folder.
 CREATE TABLE Manufacturers (
     ManufacturerID serial PRIMARY KEY,
@@ -82,7 +82,7 @@ CREATE TABLE GeneralDocuments (
     FileName varchar(300) NOT NULL
 );
 
--- Issue 4: categories and sub-categories. A category belongs to one language; its name and its
+-- categories and sub-categories. A category belongs to one language; its name and its
 -- sub-category's name (each unique in its scope) are what /food-equipment/{CatName}/{SubCatName} carries.
 CREATE TABLE Categories (
     CategoryID serial PRIMARY KEY,
@@ -134,7 +134,7 @@ CREATE TABLE Items (
     CreatedOn timestamp NOT NULL DEFAULT now()
 );
 
--- Issue 5: item specifications (Type 1 text, 2 drop-down), the options of a drop-down one, and the
+-- item specifications (Type 1 text, 2 drop-down), the options of a drop-down one, and the
 -- specifications assigned to a category (which an item of that category fills in).
 CREATE TABLE ItemSpecifications (
     ItemSpecificationID serial PRIMARY KEY,
@@ -154,7 +154,7 @@ CREATE TABLE CategoryItemSpecifications (
     PRIMARY KEY (CategoryID, ItemSpecificationID)
 );
 
--- Issue 3: users and sign-in (the tables of the Identity stand-in), user profiles, admin menus.
+-- users and sign-in (the tables of the Identity stand-in), user profiles, admin menus.
 CREATE TABLE AspNetUsers (
     Id uuid PRIMARY KEY,
     UserName varchar(256) NOT NULL UNIQUE,
@@ -229,7 +229,7 @@ INSERT INTO Menus (MenuID, ParentMenuID, MenuName, Url) VALUES
     (72, 70, 'Add user', '/Admin/User/AddNew');
 SELECT setval('menus_menuid_seq', (SELECT max(MenuID) FROM Menus));
 
--- Issue 15: static pages. A page's name is unique among the pages not deleted; its title and text are
+-- static pages. A page's name is unique among the pages not deleted; its title and text are
 -- stored per language; it is shown in destination menus and tied to categories. Its banners and its
 -- content sections belong to one language; a section is one row whatever its kind (the kind's columns
 -- filled), and a gallery section (kind 5) holds images.
@@ -301,7 +301,7 @@ CREATE TABLE SectionGalleryImages (
     Image varchar(300) NOT NULL
 );
 
--- Issue 6: what belongs to an item (by its stock number, following a change of it): specification
+-- what belongs to an item (by its stock number, following a change of it): specification
 -- values (a drop-down one holds the option's name), images and attachments (files in the Itemimg
 -- folder and its Attachments/ sub-folder), bullet points, internal comments; the item stages;
 -- countries and states.
@@ -363,7 +363,7 @@ INSERT INTO States (CountryID, StateName, StateCode) VALUES
     (1, 'California', 'CA'), (1, 'Florida', 'FL'), (1, 'Illinois', 'IL'), (1, 'New York', 'NY'), (1, 'Texas', 'TX'),
     (2, 'British Columbia', 'BC'), (2, 'Ontario', 'ON'), (2, 'Quebec', 'QC'), (3, 'Jalisco', 'JAL');
 
--- Issue 12: sales opportunities of a contact: their types (4: made from a sell-equipment lead), the
+-- sales opportunities of a contact: their types (4: made from a sell-equipment lead), the
 -- funnel stages of each type, ratings, the products (category / sub-category) wanted and notes.
 CREATE TABLE OpportunityTypes (
     OpportunityTypeID int PRIMARY KEY,
@@ -419,7 +419,7 @@ INSERT INTO OpportunityFunnelStages (OpportunityTypeID, StageName, SortOrder)
     ORDER BY 1, 3;
 INSERT INTO OpportunityRatings VALUES (1, 'Hot'), (2, 'Warm'), (3, 'Cold');
 
--- Issue 7: the home-page banners and the banners at the bottom of the home page: the image (a file in
+-- the home-page banners and the banners at the bottom of the home page: the image (a file in
 -- HomePageBannerImage / HomeBottomBannerImage) and its state, and the text of each language.
 CREATE TABLE HomePageImages (
     HomePageImageID serial PRIMARY KEY,
@@ -453,7 +453,7 @@ CREATE TABLE HomeBottomBannerText (
     PRIMARY KEY (HomeBottomBannerID, LanguageID)
 );
 
--- Issue 8: quotes (QuotationID the key, QuoteID the number the customer sees; QuoteFrom 1 Mastersys, 2 Website)
+-- quotes (QuotationID the key, QuoteID the number the customer sees; QuoteFrom 1 Mastersys, 2 Website)
 -- and their items (ItemID: the item's stock number), the website's information requests, and the sales user
 -- that website quotes are made for (the CreatedBy setting of Web.config).
 CREATE SEQUENCE QuoteNumbers START 100001;
@@ -479,7 +479,7 @@ CREATE TABLE Quotes (
     OpportunityFunnelStageID int REFERENCES OpportunityFunnelStages,
     CcList varchar(500),
     IsPizzaQuote boolean NOT NULL DEFAULT false,
-    DealerId int REFERENCES Contacts -- issue 10: the dealer's contact a dealer quote (IsPizzaQuote) is passed to
+    DealerId int REFERENCES Contacts -- the dealer's contact a dealer quote (IsPizzaQuote) is passed to
 );
 CREATE TABLE QuoteItems (
     QuoteItemID serial PRIMARY KEY,
@@ -499,7 +499,7 @@ INSERT INTO AspNetUsers (Id, UserName, Email) VALUES ('00000000-0000-0000-0000-0
 INSERT INTO UserProfiles (UserID, FirstName, LastName, PhoneNo) VALUES ('00000000-0000-0000-0000-000000000001', 'Sam', 'Seller', '555-0199');
 INSERT INTO AspNetUserRoles SELECT '00000000-0000-0000-0000-000000000001', Id FROM AspNetRoles WHERE Name = 'Salesman';
 
--- Issue 13: sell-your-equipment leads of a contact (SellUsReqStatusID 1 new, 2 processed, 3 deleted) with the
+-- sell-your-equipment leads of a contact (SellUsReqStatusID 1 new, 2 processed, 3 deleted) with the
 -- equipment offered and the reply sent, the reply templates; "Email Us" requests (EmailUsStatusID 1 pending,
 -- 2 sent, 3 cancelled) with the sales person assigned (UserID) and their attachments (files in App_Data/EmailUsAttachments/).
 CREATE TABLE SellYourEquipment (
@@ -544,7 +544,7 @@ CREATE TABLE EmailUsAttachments (
     FileName varchar(260) NOT NULL
 );
 
--- Issue 9: where quotes come from (Utilities.eQuoteForm), CRM statuses, notes. Quotes.QuoteStatusID is Utilities.eQuoteStatus;
+-- where quotes come from (Utilities.eQuoteForm), CRM statuses, notes. Quotes.QuoteStatusID is Utilities.eQuoteStatus;
 -- a quote's interest and funnel stage are an opportunity type and stage (issue 12); IsPizzaQuote marks dealer quotes.
 CREATE TABLE QuoteFrom (
     QuoteFromID int PRIMARY KEY,
@@ -564,7 +564,7 @@ CREATE TABLE QuoteNotes (
     CreatedOn timestamp NOT NULL DEFAULT now()
 );
 
--- Issue 11: sales orders made from quotes (Status 1 pending, 2 processed), their items (ItemID: the stock number)
+-- sales orders made from quotes (Status 1 pending, 2 processed), their items (ItemID: the stock number)
 -- and their billing and shipping addresses, made before the order and tied to it when it is saved.
 CREATE TABLE SalesOrders (
     SalesOrderID serial PRIMARY KEY,

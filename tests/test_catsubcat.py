@@ -129,3 +129,12 @@ def test_subcategory_filters(site):
     assert post(site, "DeleteSubcategoryFilter", filterID=gas["FilterID"]) == \
         {"status": True, "msg": "Selected Filter Successfully Deleted!"}
     assert [f["FilterName"] for f in get(site, "GetSubCategoryFilters", subcategoryID=sid)["filters"]] == ["Induction"]
+
+
+def test_empty_names_are_refused_before_the_database(site):
+    log = os.path.join(SRC, "App_Data", "Logs", "error.log")
+    logged = lambda: os.path.getsize(log) if os.path.exists(log) else 0
+    before, cid = logged(), new_category(site)
+    assert post(site, "AddUpdateCategory", CategoryName="")["msg"] == "Some system error occured, please contact administrator."
+    assert post(site, "AddUpdateSubCategory", CategoryID=cid, SubCategoryName="")["status"] is False
+    assert logged() == before and get(site, "GetSubCategoryByCategoryID", CategoryID=cid) == []

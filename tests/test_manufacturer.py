@@ -88,3 +88,17 @@ def test_general_document_upload_list_download_delete(site):
 def test_file_outside_the_folder_is_refused(site):
     for action in ("Download", "StartDownload", "DownloadGeneralDocument", "StartDownloadGeneralDocument"):
         assert site.get(M + action, params={"FileName": "../../Web.config"}).json() is False
+
+
+def test_rename_keeps_the_library_documents(site):
+    (mid, name), (_, taken) = new_manufacturer(site), new_manufacturer(site)
+    _, stored = upload_to_library(site, name, "manual.pdf", b"pdf")
+    assert site.get(M + "AddUpdate", params={"ManufacturerID": mid, "ManufacturerName": taken}).json() is False
+    assert stored in site.get(M + "GetDocumentLibraryList", params={"ManufacturerName": name}).text
+    site.get(M + "AddUpdate", params={"ManufacturerID": mid, "ManufacturerName": name + "X"})
+    assert stored in site.post(M + "MfgLibrary", data={"objManufacturerBE.ManufacturerID": mid, "objManufacturerBE.ManufacturerName": name + "X"}).text
+
+
+def test_general_document_list_shows_a_refused_value(site):
+    page = site.get(D + "GeneralDocumentList", params={"objManufacturerBE.ManufacturerID": "abc"})
+    assert page.status_code == 200 and "The value &#39;abc&#39; is not valid" in page.text

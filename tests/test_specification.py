@@ -100,3 +100,9 @@ def test_assign_and_remove(site):
     assert sql("SELECT count(*) FROM CategoryItemSpecifications WHERE CategoryID = %s", cid) == [["0"]]
     assert post(site, "AssignItemSpecificationToCategory", categoryID=0, specificationID=sid, selected=1)["message"] == \
         "Category id or specification id should be greater than. Please try again!!"
+
+
+def test_empty_name_shows_its_message(site):
+    assert "The SpecificationName field is required." in create(site, "").text
+    sid = new_spec(site)[0]
+    assert "The SpecificationName field is required." in site.post(U + "Edit", data={"ItemSpecificationID": sid, "SpecificationName": ""}).text

@@ -40,7 +40,7 @@ def test_save_page_with_icon_text_menus_and_categories(site):
     r = save_page(site, name, files={"imageFile": (icon, PNG)}, **{
         "StaticPage.PageTitle": "About us", "StaticPage.PageDescription": "Ovens & fryers",
         "DestinationMenus[0].DestinationMenuID": 2, "DestinationMenus[0].Checked": "true",
-        "Categories[0].CategoryID": cid, "Categories[0].Checked": "true"})
+        "Categories[0].CategoryID": cid, "Categories[0].CategoryName": cat, "Categories[0].Checked": "true"})
     pid = sql("SELECT PageID FROM StaticPages WHERE PageName = %s", name)[0][0]
     assert r.headers["Location"].endswith("pageID=" + pid) and stored("StaticPageIcon", icon)
     page = get(site, "Index", pageID=pid).text

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using ZENTEVEL.BE.Models;
 
 namespace ZENTEVEL.BE
@@ -10,6 +11,7 @@ namespace ZENTEVEL.BE
     {
         public int CategoryID { get; set; }
         public int LanguageID { get; set; }
+        [Required]
         public string CategoryName { get; set; }
         public string Image { get; set; }
         public bool HasImage { get; set; }
@@ -28,6 +30,7 @@ namespace ZENTEVEL.BE
         public int CategoryID { get; set; }
         public string CategoryName { get; set; }
         public int LanguageID { get; set; }
+        [Required]
         public string SubCategoryName { get; set; }
         public string Description { get; set; }
         public string Image { get; set; }

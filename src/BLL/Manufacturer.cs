@@ -35,14 +35,18 @@ namespace ZENTEVEL.BLL
             lstAllManufacturerBE = DataAccess.Query<ManufacturerBE>("SELECT ManufacturerID, ManufacturerName FROM Manufacturers ORDER BY ManufacturerName");
         }
 
-        /// <summary>Adds objManufacturerBE, or renames it when it has an id; 1 when done, 0 for an empty or taken name or an unknown id.</summary>
+        /// <summary>Adds objManufacturerBE, or renames it (its library documents with it) when it has an id; 1 when done, 0 for an empty
+        /// or taken name or an unknown id.</summary>
         public int AddUpdateManufacturer()
         {
             var args = new { id = objManufacturerBE.ManufacturerID, name = (objManufacturerBE.ManufacturerName ?? "").Trim() };
             const string free = " WHERE @name <> '' AND NOT EXISTS (SELECT 1 FROM Manufacturers WHERE lower(ManufacturerName) = lower(@name) AND ManufacturerID <> @id)";
-            return DataAccess.Execute(args.id > 0
-                ? "UPDATE Manufacturers SET ManufacturerName = @name" + free + " AND ManufacturerID = @id"
-                : "INSERT INTO Manufacturers (ManufacturerName) SELECT @name" + free, args);
+            return args.id > 0
+                ? DataAccess.Scalar<int>("WITH o AS (SELECT ManufacturerName FROM Manufacturers WHERE ManufacturerID = @id), " +
+                    "m AS (UPDATE Manufacturers SET ManufacturerName = @name" + free + " AND ManufacturerID = @id RETURNING 1), " +
+                    "d AS (UPDATE DocumentLibraryFiles SET ManufacturerName = @name WHERE ManufacturerName = (SELECT ManufacturerName FROM o) " +
+                    "AND EXISTS (SELECT 1 FROM m)) SELECT count(*) FROM m", args)
+                : DataAccess.Execute("INSERT INTO Manufacturers (ManufacturerName) SELECT @name" + free, args);
         }
 
         public void GetActiveManufacturer(string prefix)

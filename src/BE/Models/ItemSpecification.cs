@@ -1,9 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
 namespace ZENTEVEL.BE.Models
 {
     /// <summary>A specification that items of the categories it is assigned to fill in; Type 2 is a drop-down of options, 1 plain text.</summary>
     public class ItemSpecification
     {
         public int ItemSpecificationID { get; set; }
+        [Required]
         public string SpecificationName { get; set; }
         public int Type { get; set; }
         public bool IsDropDown { get; set; }
