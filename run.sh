@@ -12,13 +12,13 @@ URL="http://127.0.0.1:$PORT"
 
 install() {
     local missing=0
-    for cmd in mono fastcgi-mono-server4 nginx wkhtmltopdf pg_ctlcluster; do
+    for cmd in mono fastcgi-mono-server4 nginx wkhtmltopdf pg_ctlcluster node; do
         command -v "$cmd" >/dev/null 2>&1 || missing=1
     done
     [ -d /usr/lib/postgresql ] || missing=1
     if [ "$missing" = 1 ]; then
         apt-get update -qq
-        DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 nginx-light postgresql wkhtmltopdf >/dev/null
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete mono-fastcgi-server4 nginx-light postgresql wkhtmltopdf nodejs >/dev/null
     fi
 }
 
