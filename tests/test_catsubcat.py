@@ -1,7 +1,7 @@
 import os
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 U = "/Admin/CatSubcat/"
 PNG = open(os.path.join(SRC, "Content", "img", "no-image.png"), "rb").read()
@@ -17,6 +17,11 @@ def get(site, action, **params):
 
 def post(site, action, files=None, **data):
     return site.post(U + action, data=data, files=files).json()
+
+
+def delete(site, action, page="CategoryManagement", **data):
+    """Posts a delete with the anti-forgery token of its page, as the page's script does."""
+    return post_form(site, U + action, data, page=U + page).json()
 
 
 def new_category(site):
@@ -48,7 +53,7 @@ def test_category_image_upload_and_delete(site):
     data = get(site, "GetCategoryData", CategoryID=cid)
     assert data["HasImage"] and data["Image"] == "/Content/img/Categories/%d_c.png" % cid
     assert site.get(data["Image"]).content == PNG
-    answer = get(site, "DeleteCategoryImage", CategoryID=cid, FileName=data["Image"])
+    answer = delete(site, "DeleteCategoryImage", CategoryID=cid, FileName=data["Image"])
     assert answer["msg"] == "Category image deleted successfully."
     assert not get(site, "GetCategoryData", CategoryID=cid)["HasImage"]
     assert site.get(data["Image"]).status_code == 404
@@ -65,10 +70,13 @@ def test_category_order(site):
 def test_delete_category_refused_while_it_has_subcategories(site):
     cid = new_category(site)
     sid = new_subcategory(site, cid)
-    assert get(site, "DeleteCategory", CategoryID=cid) == \
+    assert delete(site, "DeleteCategory", CategoryID=cid) == \
         {"status": False, "msg": "Category can not be deleted. It has active sub-categories in it."}
-    assert get(site, "DeleteSubCategory", SubCategoryID=sid)["msg"] == "Sub Category Deleted Successfully."
-    assert get(site, "DeleteCategory", CategoryID=cid) == {"status": True, "msg": "Category Deleted Successfully."}
+    assert delete(site, "DeleteSubCategory", "SubCategoryManagement", SubCategoryID=sid)["msg"] == "Sub Category Deleted Successfully."
+    assert site.get(U + "DeleteCategory", params={"CategoryID": cid}).status_code == 404
+    assert site.post(U + "DeleteCategory", data={"CategoryID": cid}).status_code == 500
+    assert sql("SELECT count(*) FROM Categories WHERE CategoryID = %s", cid) == [["1"]]
+    assert delete(site, "DeleteCategory", CategoryID=cid) == {"status": True, "msg": "Category Deleted Successfully."}
     assert sql("SELECT count(*) FROM Categories WHERE CategoryID = %s", cid) == [["0"]]
 
 
@@ -97,7 +105,7 @@ def test_subcategory_image_and_logo(site):
     details = get(site, "GetSubCategoryDetails", SubCategoryID=sid)
     assert (details["Image"], details["SubCategoryLogo"], details["HasImage"], details["SubCategoryLogoHasImage"]) == \
         ("/Content/img/SubCategories/%d_s.png" % sid, "/Content/img/SubCategories/%d_logo_s.png" % sid, True, True)
-    get(site, "DeleteSubCategoryImage", SubCategoryID=sid, FileName=details["SubCategoryLogo"], isLogoUpdate="true")
+    delete(site, "DeleteSubCategoryImage", "SubCategoryManagement", SubCategoryID=sid, FileName=details["SubCategoryLogo"], isLogoUpdate="true")
     details = get(site, "GetSubCategoryDetails", SubCategoryID=sid)
     assert details["HasImage"] and not details["SubCategoryLogoHasImage"]
 
@@ -112,7 +120,7 @@ def test_subcategory_order(site):
 def test_delete_subcategory_refused_while_it_has_items(site):
     sid = new_subcategory(site, new_category(site))
     sql("INSERT INTO Items (SubCategoryID) VALUES (%s)", sid)
-    assert get(site, "DeleteSubCategory", SubCategoryID=sid) == \
+    assert delete(site, "DeleteSubCategory", "SubCategoryManagement", SubCategoryID=sid) == \
         {"status": False, "msg": "Sub Category can not be deleted, It has active item/s.", "modelSubCategoryID": sid}
 
 

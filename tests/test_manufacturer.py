@@ -1,7 +1,8 @@
+import os
 import re
 import uuid
 
-from conftest import sql
+from conftest import SRC, sql
 
 M = "/Admin/Manufacturer/"
 D = "/Admin/DocumentLibrary/"
@@ -88,6 +89,14 @@ def test_general_document_upload_list_download_delete(site):
 def test_file_outside_the_folder_is_refused(site):
     for action in ("Download", "StartDownload", "DownloadGeneralDocument", "StartDownloadGeneralDocument"):
         assert site.get(M + action, params={"FileName": "../../Web.config"}).json() is False
+    title = "Outside " + uuid.uuid4().hex[:8]
+    site.post(D + "GeneralDocumentUpload", data={"Title": title}, files=[("fileUpload", ("a.txt", b"a"))])
+    gid = sql("SELECT GeneralDocumentID FROM GeneralDocuments WHERE Title = %s", title)[0][0]
+    outside = os.path.join(SRC, "App_Data", title + ".txt")
+    open(outside, "w").close()
+    assert "Deleted Successfully" in site.get(D + "DeleteGeneralDocument", params={"GeneralDocumentID": gid, "FileName": "../" + title + ".txt"}).text
+    assert os.path.exists(outside)
+    os.remove(outside)
 
 
 def test_rename_keeps_the_library_documents(site):

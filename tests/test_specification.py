@@ -1,7 +1,7 @@
 import re
 import uuid
 
-from conftest import sql
+from conftest import post_form, sql
 
 U = "/Admin/SpecificationManager/"
 
@@ -48,13 +48,16 @@ def test_edit_and_delete(site):
     sid, spec_name = new_spec(site, dropdown=False)
     _, taken = new_spec(site)
     assert "Item Specification updated successfully!!" not in site.get(U + "Edit/%d" % sid).text
-    r = site.post(U + "Edit/%d" % sid, data={"ItemSpecificationID": sid, "SpecificationName": spec_name + " B", "IsDropDown": "true"})
+    unsent = site.post(U + "Edit/%d" % sid, data={"ItemSpecificationID": sid, "SpecificationName": spec_name + " C", "IsDropDown": "true"})
+    assert unsent.status_code == 500 and sql("SELECT SpecificationName FROM ItemSpecifications WHERE ItemSpecificationID = %s", sid) == [[spec_name]]
+    r = post_form(site, U + "Edit/%d" % sid, {"ItemSpecificationID": sid, "SpecificationName": spec_name + " B", "IsDropDown": "true"})
     assert r.url.endswith("Edit/%d" % sid) and "Item Specification updated successfully!!" in r.text and "Add option" in r.text
     assert sql("SELECT SpecificationName, Type FROM ItemSpecifications WHERE ItemSpecificationID = %s", sid) == [[spec_name + " B", "2"]]
-    r = site.post(U + "Edit/%d" % sid, data={"ItemSpecificationID": sid, "SpecificationName": taken, "IsDropDown": "false"})
+    r = post_form(site, U + "Edit/%d" % sid, {"ItemSpecificationID": sid, "SpecificationName": taken, "IsDropDown": "false"})
     assert "Specification with same name already exists!!" in r.text
     assert post(site, "Delete", specificationID=sid) == {"status": True, "message": "Option has been deleted successfully."}
     assert sql("SELECT count(*) FROM ItemSpecifications WHERE ItemSpecificationID = %s", sid) == [["0"]]
+    assert site.get(U + "Edit/999999").status_code == 200
     assert post(site, "Delete", specificationID=0) == \
         {"status": False, "message": "Could not found specification id. Please refresh page and try again!!"}
 
@@ -105,4 +108,4 @@ def test_assign_and_remove(site):
 def test_empty_name_shows_its_message(site):
     assert "The SpecificationName field is required." in create(site, "").text
     sid = new_spec(site)[0]
-    assert "The SpecificationName field is required." in site.post(U + "Edit", data={"ItemSpecificationID": sid, "SpecificationName": ""}).text
+    assert "The SpecificationName field is required." in post_form(site, U + "Edit", {"ItemSpecificationID": sid, "SpecificationName": ""}, page=U + "Edit/%d" % sid).text

@@ -131,6 +131,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteCategory(Int32 CategoryID)
         {
             CategorySubCategoryManagement objBLL = new CategorySubCategoryManagement();
@@ -204,6 +206,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteCategoryImage(int CategoryID, string FileName)
         {
             int result = 0;
@@ -273,7 +277,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetSubCategoryByCategoryID() action method of CatSubcat Controller.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
 
         public ActionResult GetSortFieldsBySubCategoryID(Int32 SubCategoryID)
@@ -293,7 +297,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetSubCategoryByCategoryID() action method of CatSubcat Controller.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
 
 
@@ -426,7 +430,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in GetSubCategoryFilters() method of CatSubcat Controller page. ", ex);
-                return Json(new { status = false, msg = "Some system error occured, please contact administrator." });
+                return Json(new { status = false, msg = "Some system error occured, please contact administrator." }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -446,6 +450,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteSubCategory(Int32 SubCategoryID)
         {
             var result = false;
@@ -514,6 +520,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteSubCategoryImage(int SubCategoryID, string FileName, bool isLogoUpdate=false)
         {
             int result = 0;

@@ -134,9 +134,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     int Success = objManufacturer.DeleteGeneralDocument(GeneralDocumentID);
                     if (Success == 0)
                     {
-                        if (System.IO.File.Exists(Utility.GetWebConfigVar("GeneralDocuments") + FileName.Trim()))
+                        if (System.IO.File.Exists(Utility.GetWebConfigVar("GeneralDocuments") + Path.GetFileName(FileName?.Trim())))
                         {
-                            System.IO.File.Delete(Utility.GetWebConfigVar("GeneralDocuments") + FileName.Trim());
+                            System.IO.File.Delete(Utility.GetWebConfigVar("GeneralDocuments") + Path.GetFileName(FileName?.Trim()));
                         }
                         TempData["DocumentLibraryMessage"] = "Document Library File Deleted Successfully !";
                     }

@@ -270,7 +270,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetStateByCountryID() action method of Item Controller.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
         #endregion
 
@@ -292,7 +292,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetSpecificationByCategoryID() action method of Item Controller.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
         #endregion
         #region Object image methods

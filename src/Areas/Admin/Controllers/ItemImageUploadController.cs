@@ -55,6 +55,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in CategoryManagement() method of CatSubcat Controller page. ", ex);
+                ViewBag.Message = "Some system error occured, please contact administrator.<br/><br/>";
             }
             return View();
         }

@@ -247,7 +247,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     if (objManufacturer.DeleteDocumentLibraryDetails(DocumentLibraryFileID) == 0)
                     {
                         //Check whether File exits if then delete it from Document library folder
-                        string strDocFile = GetFilePathInFolder(Utility.GetWebConfigVar("DocLibProcessedNetworkFolder"), FileName.Trim());
+                        string strDocFile = GetFilePathInFolder(Utility.GetWebConfigVar("DocLibProcessedNetworkFolder"), FileName?.Trim());
                         if (strDocFile != null && System.IO.File.Exists(strDocFile))
                         {
                             System.IO.File.Delete(strDocFile);

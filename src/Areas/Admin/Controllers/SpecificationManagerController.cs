@@ -110,7 +110,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch
             {
-                // Any exception returns the form with what the user entered and no message.
+                // Any exception returns the form with what the user entered and the failure message.
+                specification.Message = "Not able to perform operation. Please contact Administrative!!!";
                 return PartialView("AddSpecification", specification);
             }
         }
@@ -123,9 +124,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         public ActionResult Edit(int id)
         {
             ItemSpecificationService objSpecification = new ItemSpecificationService();
-            ItemSpecification Specification = objSpecification.GetItemSpecificationDetails(id);
-            // Specification is dereferenced here, so the null fallback further down cannot catch a
-            // missing record; an unknown id fails before the view is reached.
+            // An unknown id gives an empty specification, so the view is still reached.
+            ItemSpecification Specification = objSpecification.GetItemSpecificationDetails(id) ?? new ItemSpecification();
             Specification.IsDropDown = Specification.Type == 2 ? true : false;
             // Shows the success message left in TempData by a create or update redirect, and an
             // empty string otherwise.
@@ -139,6 +139,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="specification">model to update existing specification</param>
         /// <returns></returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Edit(ItemSpecification specification)
         {
             try
@@ -163,6 +164,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch
             {
+                specification.Message = "Not able to perform operation. Please contact Administrative!!!";
                 return PartialView("EditSpecification", specification);
             }
         }
