@@ -2,7 +2,7 @@ import os
 import re
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 STAFF = "/Admin/StaffProfileManagement/"
 VIDEO = "/Admin/VideoLibraryManagement/"
@@ -45,8 +45,15 @@ def test_add_edit_delete_staff_profile_with_image(site):
     site.post(STAFF + "AddUpdateStaffProfile", data={"__RequestVerificationToken": token(site, STAFF + "AddStaffProfile"),
               "StaffProfileID": pid, "Name": name, "Designation": "Head chef", "Image": image, "IsActive": "false"})
     assert sql("SELECT Designation, Image, IsActive FROM StaffProfiles WHERE StaffProfileID = %s", pid) == [["Head chef", image, "f"]]
-    assert site.get(STAFF + "DeleteStaffProfile", params={"StaffProfileID": pid}).json() == {"status": True}
+    assert post_form(site, STAFF + "DeleteStaffProfile", {"StaffProfileID": pid}, page=STAFF + "Index").json() == {"status": True}
     assert name not in site.get(STAFF + "GetStaffProfileList").text
+
+
+def test_a_plain_get_does_not_delete_a_staff_profile(site):
+    name = "Kim " + uuid.uuid4().hex
+    pid = add_staff(site, name)[1][0][0]
+    site.get(STAFF + "DeleteStaffProfile", params={"StaffProfileID": pid})
+    assert name in site.get(STAFF + "GetStaffProfileList").text
 
 
 def test_non_image_staff_image_saves_profile_without_file(site):

@@ -74,9 +74,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, and the user is still redirected to Index with
-                // no success message.
+                // Errors are logged, and the user is redirected to Index with an error message.
                 SystemMessaging.WriteToLog(string.Concat("Error in AddUpdateStaffProfile() method of StaffProfileManagementController.cs"), ex);
+                TempData["Message"] = "Some system error occured, please contact administrator.";
             }
             // Clearing ModelState before the redirect stops posted values from being carried back
             // into the next view.
@@ -90,8 +90,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             UtilityBLL objUtilityBLL = new UtilityBLL();
             try
             {
-                // A zero or negative id, or an exception, falls through to the default view with
-                // no model.
+                // A zero or negative id, or an exception (with an error message), falls through to
+                // the default view with no model.
                 if (StaffProfileID > 0)
                 {
                     objStaffProfile = objStaffProfileServices.EditStaffProfileDetails(StaffProfileID);
@@ -101,10 +101,13 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog(string.Concat("Error in EditStaffProfile() method of StaffProfileManagementController page. "), ex);
+                ModelState.AddModelError("", "Some system error occured, please contact administrator.");
             }
             return View();
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult DeleteStaffProfile(int StaffProfileID)
         {
             return Json(new { status = objStaffProfileServices.DeleteStaffProfileData(StaffProfileID) }, JsonRequestBehavior.AllowGet);
