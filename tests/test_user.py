@@ -18,6 +18,11 @@ def user_id(name):
     return sql("SELECT Id FROM AspNetUsers WHERE UserName = %s", name)[0][0]
 
 
+def save_menu(site, uid, menu, checked="true"):
+    return post_form(site, "/Admin/User/SaveUserMenu", {"MenuID": menu, "UserID": uid, "IsChecked": checked},
+                     page="/Admin/User/ManageUserMenu?id=" + uid)
+
+
 def login(name, password):
     """Signs in through /Account/Login; returns the session and the answer."""
     site = Site()
@@ -31,6 +36,7 @@ def test_add_new_stores_user_role_profile_and_photo(admin):
     row = sql("SELECT u.Email, r.Name, p.FirstName, p.LastName, p.PhoneNo, p.Image, u.PasswordHash FROM AspNetUsers u "
               "JOIN AspNetUserRoles ur ON ur.UserId = u.Id JOIN AspNetRoles r ON r.Id = ur.RoleId "
               "JOIN UserProfiles p ON p.UserID = u.Id WHERE u.UserName = %s", user["UserName"])
+    photo = user_id(user["UserName"]) + "_" + photo
     assert row[0][:6] == [user["Email"], "Admin", "Ann", "Lee", "555-0101", photo]
     assert len(row) == 1 and user["Password"] not in row[0][6]
     assert open(os.path.join(SRC, "Content", "img", "ProfilePhotos", photo), "rb").read() == b"png-bytes"
@@ -78,13 +84,15 @@ def test_edit_shows_and_updates_user(admin):
 
 def test_delete_removes_user_roles_profile_and_menus(admin):
     uid = user_id(add_user(admin)[1]["UserName"])
-    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 31, "UserID": uid, "IsChecked": "true"})
-    response = admin.get("/Admin/User/Delete", params={"UserId": uid})
+    save_menu(admin, uid, 31)
+    admin.get("/Admin/User/Delete", params={"UserId": uid})
+    assert sql("SELECT count(*) FROM AspNetUsers WHERE Id = %s", uid) == [["1"]]
+    response = post_form(admin, "/Admin/User/Delete", {"UserId": uid}, page="/Admin/User/Listing")
     assert response.url.endswith("/Admin/User/Listing") and "User Deleted Successfully" in response.text
     assert sql("SELECT (SELECT count(*) FROM AspNetUsers WHERE Id = %s) + (SELECT count(*) FROM AspNetUserRoles WHERE UserId = %s)"
                " + (SELECT count(*) FROM UserProfiles WHERE UserID = %s) + (SELECT count(*) FROM UserMenus WHERE UserID = %s)",
                uid, uid, uid, uid) == [["0"]]
-    assert admin.get("/Admin/User/Delete").status_code == 400
+    assert post_form(admin, "/Admin/User/Delete", {}, page="/Admin/User/Listing").status_code == 400
 
 
 def checked_menus(site, uid):
@@ -95,17 +103,18 @@ def checked_menus(site, uid):
 
 def test_manage_user_menu_assigns_and_removes(admin):
     uid = user_id(add_user(admin)[1]["UserName"])
+    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 33, "UserID": uid, "IsChecked": "true"})
     assert checked_menus(admin, uid) == []
     for menu in (33, 12):
-        assert admin.get("/Admin/User/SaveUserMenu", params={"MenuID": menu, "UserID": uid, "IsChecked": "true"}).status_code == 200
+        assert save_menu(admin, uid, menu).status_code == 200
     assert checked_menus(admin, uid) == ["12", "33"]
-    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 12, "UserID": uid, "IsChecked": "false"})
+    save_menu(admin, uid, 12, "false")
     assert checked_menus(admin, uid) == ["33"]
 
 
 def test_left_navigation_shows_the_signed_in_users_menu(admin):
     user = add_user(admin)[1]
-    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 33, "UserID": user_id(user["UserName"]), "IsChecked": "true"})
+    save_menu(admin, user_id(user["UserName"]), 33)
     page = admin.get("/Admin/DashBoard/Index").text
     assert "Sales (6)" in page and all(m in page for m in ("Categories", "Quotes", "Static pages", '"/Admin/User/Listing"'))
 
@@ -130,7 +139,24 @@ def test_edit_keeps_a_new_photo_on_the_next_save(admin):
     page = post_form(admin, "/Admin/User/UserDetails", form, files={"postedFile": (photo, b"png")}, page="/Admin/User/Edit/" + uid).text
     form["objUserDetails.Image"] = re.search(r'name="objUserDetails.Image" type="hidden" value="([^"]*)"', page).group(1)
     post_form(admin, "/Admin/User/UserDetails", dict(form, **{"objUserDetails.Phone": "555-0102"}), page="/Admin/User/Edit/" + uid)
-    assert sql("SELECT Image, PhoneNo FROM UserProfiles WHERE UserID = %s", uid) == [[photo, "555-0102"]]
+    assert sql("SELECT Image, PhoneNo FROM UserProfiles WHERE UserID = %s", uid) == [[uid + "_" + photo, "555-0102"]]
+
+
+def test_photo_must_be_an_image_and_stays_the_users_own(admin):
+    photo = uuid.uuid4().hex
+    users = [add_user(admin, files={"postedFile": (photo + ".png", body)})[1] for body in (b"ann", b"bob")]
+    for user, body in zip(users, (b"ann", b"bob")):
+        image = sql("SELECT Image FROM UserProfiles WHERE UserID = %s", user_id(user["UserName"]))[0][0]
+        assert open(os.path.join(SRC, "Content", "img", "ProfilePhotos", image), "rb").read() == body
+    user = add_user(admin, files={"postedFile": (photo + ".txt", b"text")})[1]
+    assert sql("SELECT count(*) FROM UserProfiles WHERE UserID = %s AND Image IS NULL", user_id(user["UserName"])) == [["1"]]
+    assert not [f for f in os.listdir(os.path.join(SRC, "Content", "img", "ProfilePhotos")) if f.endswith(photo + ".txt")]
+
+
+def test_a_failed_profile_save_shows_an_error_and_leaves_no_user(admin):
+    response, user = add_user(admin, FirstName="A" * 101)
+    assert "Some system error occured, please contact administrator." in response.text
+    assert sql("SELECT count(*) FROM AspNetUsers WHERE UserName = %s", user["UserName"]) == [["0"]]
 
 
 def test_form_errors_keep_every_role(admin):
@@ -146,7 +172,7 @@ def test_form_errors_keep_every_role(admin):
 
 def test_sign_in_outlives_the_session(admin):
     user = add_user(admin)[1]
-    admin.get("/Admin/User/SaveUserMenu", params={"MenuID": 33, "UserID": user_id(user["UserName"]), "IsChecked": "true"})
+    save_menu(admin, user_id(user["UserName"]), 33)
     cid = sql("INSERT INTO Contacts (FirstName, LastName) VALUES ('Ann', 'Lee') RETURNING ContactID")[0][0]
     site = login(user["UserName"], user["Password"])[0]
     site.cookies.pop("ASP.NET_SessionId")

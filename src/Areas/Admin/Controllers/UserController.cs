@@ -117,51 +117,58 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 if (ModelState.IsValid)
                 {
-                    var user = new ApplicationUser() { UserName = model.UserName, Email = model.Email };
-                    var result = await UserManager.CreateAsync(user, model.Password);
-                    if (result.Succeeded)
+                    // The sign-in user and its role are kept only if the profile is saved too.
+                    using (DbContextTransaction transaction = context.Database.BeginTransaction())
                     {
-                        await UserManager.AddToRoleAsync(user.Id, model.UserRoles); // Inserting in UserIdentityRoles
-
-                        #region Extended Profile of User
-                        ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
-                        UserBE objUserBE = new UserBE();
-                        objUserBE.UserName = user.UserName;
-                        objUserBE.Email = user.Email;
-                        objUserBE.UserID = new Guid(user.Id); //Getting ID of last inserted User
-                        objUserBE.Password = model.Password;
-                        objUserBE.FirstName = model.FirstName;
-                        objUserBE.LastName = model.LastName;
-                        objUserBE.PhoneNo = model.Phone;
-
-                        if (postedFile != null && postedFile.ContentLength > 0)
+                        var user = new ApplicationUser() { UserName = model.UserName, Email = model.Email };
+                        var result = await UserManager.CreateAsync(user, model.Password);
+                        if (result.Succeeded)
                         {
-                            string fileName = Path.GetFileName(postedFile.FileName);
-                            if (!string.IsNullOrEmpty(fileName))
-                            {
-                                objUserBE.Image = fileName;
-                            }
-                            string path = Path.Combine(Server.MapPath("~/Content/img/ProfilePhotos/"), fileName); //Getting Path
-                            postedFile.SaveAs(path);  //Saving Image to Physical Directory  
+                            await UserManager.AddToRoleAsync(user.Id, model.UserRoles); // Inserting in UserIdentityRoles
 
+                            #region Extended Profile of User
+                            ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
+                            UserBE objUserBE = new UserBE();
+                            objUserBE.UserName = user.UserName;
+                            objUserBE.Email = user.Email;
+                            objUserBE.UserID = new Guid(user.Id); //Getting ID of last inserted User
+                            objUserBE.Password = model.Password;
+                            objUserBE.FirstName = model.FirstName;
+                            objUserBE.LastName = model.LastName;
+                            objUserBE.PhoneNo = model.Phone;
+
+                            if (postedFile != null && postedFile.ContentLength > 0
+                                && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                            {
+                                string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
+                                if (!string.IsNullOrEmpty(fileName))
+                                {
+                                    objUserBE.Image = fileName;
+                                }
+                                string path = Path.Combine(Server.MapPath("~/Content/img/ProfilePhotos/"), fileName); //Getting Path
+                                postedFile.SaveAs(path);  //Saving Image to Physical Directory  
+
+                            }
+
+
+                            _BLL.AddUpdateUser(objUserBE);
+                            transaction.Commit();
+                            #endregion
+
+                            return RedirectToAction("Listing", "User", new { area = "admin" });
+                        }
+                        else
+                        {
+                            AddErrors(result);
                         }
 
-
-                        _BLL.AddUpdateUser(objUserBE);
-                        #endregion
-
-                        return RedirectToAction("Listing", "User", new { area = "admin" });
                     }
-                    else
-                    {
-                        AddErrors(result);
-                    }
-
                 }
             }
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in AddNew() method of User Controller page. ", ex);
+                ModelState.AddModelError("", "Some system error occured, please contact administrator.");
             }
             // If we got this far, something failed, redisplay form
             ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
@@ -276,9 +283,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                         objUserBE.Image = model.objUserDetails.Image;
                         objUserBE.PhoneNo = model.objUserDetails.Phone;
 
-                        if (postedFile != null && postedFile.ContentLength > 0)
+                        if (postedFile != null && postedFile.ContentLength > 0
+                            && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                         {
-                            string fileName = Path.GetFileName(postedFile.FileName);
+                            string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
                             if (!string.IsNullOrEmpty(fileName))
                             {
                                 objUserBE.Image = fileName;
@@ -308,6 +316,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in UserDetails() method of User Controller page. ", ex);
+                ModelState.AddModelError("", "Some system error occured, please contact administrator.");
             }
             // If we got this far, something failed, redisplay form
             ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
@@ -319,6 +328,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="UserId"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<ActionResult> Delete(string UserId)
         {
             try
@@ -354,12 +365,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                             }
                         }
 
-                        await UserManager.DeleteAsync(objAppUser);
-                        transaction.Commit();
+                        if ((await UserManager.DeleteAsync(objAppUser)).Succeeded)
+                        {
+                            transaction.Commit();
 
-                        ZENTEVEL.BLL.User objUserBLL = new ZENTEVEL.BLL.User();
-                        objUserBLL.DeleteUser(new Guid(UserId));
-                        TempData["Message"] = "User Deleted Successfully";
+                            ZENTEVEL.BLL.User objUserBLL = new ZENTEVEL.BLL.User();
+                            objUserBLL.DeleteUser(new Guid(UserId));
+                            TempData["Message"] = "User Deleted Successfully";
+                        }
                     }
 
                     if (string.IsNullOrEmpty(Convert.ToString(TempData["Message"])))
@@ -411,7 +424,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="MenuID"></param>
         /// <param name="UserID"></param>
         /// <param name="IsChecked"></param>
-        
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult SaveUserMenu(int MenuID, string UserID, bool IsChecked)
         {
             ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
@@ -423,6 +437,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in SaveUserMenu() method of User Controller page. ", ex);
+                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
             }
             return null;
         }
