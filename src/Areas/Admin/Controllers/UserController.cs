@@ -115,54 +115,52 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         {
             try
             {
+                // The sign-in user and its role are kept only if the profile is saved too.
+                using (DbContextTransaction transaction = context.Database.BeginTransaction())
                 if (ModelState.IsValid)
                 {
-                    // The sign-in user and its role are kept only if the profile is saved too.
-                    using (DbContextTransaction transaction = context.Database.BeginTransaction())
+                    var user = new ApplicationUser() { UserName = model.UserName, Email = model.Email };
+                    var result = await UserManager.CreateAsync(user, model.Password);
+                    if (result.Succeeded)
                     {
-                        var user = new ApplicationUser() { UserName = model.UserName, Email = model.Email };
-                        var result = await UserManager.CreateAsync(user, model.Password);
-                        if (result.Succeeded)
+                        await UserManager.AddToRoleAsync(user.Id, model.UserRoles); // Inserting in UserIdentityRoles
+
+                        #region Extended Profile of User
+                        ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
+                        UserBE objUserBE = new UserBE();
+                        objUserBE.UserName = user.UserName;
+                        objUserBE.Email = user.Email;
+                        objUserBE.UserID = new Guid(user.Id); //Getting ID of last inserted User
+                        objUserBE.Password = model.Password;
+                        objUserBE.FirstName = model.FirstName;
+                        objUserBE.LastName = model.LastName;
+                        objUserBE.PhoneNo = model.Phone;
+
+                        if (postedFile != null && postedFile.ContentLength > 0
+                            && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                         {
-                            await UserManager.AddToRoleAsync(user.Id, model.UserRoles); // Inserting in UserIdentityRoles
-
-                            #region Extended Profile of User
-                            ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
-                            UserBE objUserBE = new UserBE();
-                            objUserBE.UserName = user.UserName;
-                            objUserBE.Email = user.Email;
-                            objUserBE.UserID = new Guid(user.Id); //Getting ID of last inserted User
-                            objUserBE.Password = model.Password;
-                            objUserBE.FirstName = model.FirstName;
-                            objUserBE.LastName = model.LastName;
-                            objUserBE.PhoneNo = model.Phone;
-
-                            if (postedFile != null && postedFile.ContentLength > 0
-                                && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                            string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
+                            if (!string.IsNullOrEmpty(fileName))
                             {
-                                string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
-                                if (!string.IsNullOrEmpty(fileName))
-                                {
-                                    objUserBE.Image = fileName;
-                                }
-                                string path = Path.Combine(Server.MapPath("~/Content/img/ProfilePhotos/"), fileName); //Getting Path
-                                postedFile.SaveAs(path);  //Saving Image to Physical Directory  
-
+                                objUserBE.Image = fileName;
                             }
+                            string path = Path.Combine(Server.MapPath("~/Content/img/ProfilePhotos/"), fileName); //Getting Path
+                            postedFile.SaveAs(path);  //Saving Image to Physical Directory  
 
-
-                            _BLL.AddUpdateUser(objUserBE);
-                            transaction.Commit();
-                            #endregion
-
-                            return RedirectToAction("Listing", "User", new { area = "admin" });
-                        }
-                        else
-                        {
-                            AddErrors(result);
                         }
 
+
+                        _BLL.AddUpdateUser(objUserBE);
+                        transaction.Commit();
+                        #endregion
+
+                        return RedirectToAction("Listing", "User", new { area = "admin" });
                     }
+                    else
+                    {
+                        AddErrors(result);
+                    }
+
                 }
             }
             catch (Exception ex)
