@@ -115,6 +115,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         {
             try
             {
+                // The sign-in user and its role are kept only if the profile is saved too.
+                using (DbContextTransaction transaction = context.Database.BeginTransaction())
                 if (ModelState.IsValid)
                 {
                     var user = new ApplicationUser() { UserName = model.UserName, Email = model.Email };
@@ -134,9 +136,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                         objUserBE.LastName = model.LastName;
                         objUserBE.PhoneNo = model.Phone;
 
-                        if (postedFile != null && postedFile.ContentLength > 0)
+                        if (postedFile != null && postedFile.ContentLength > 0
+                            && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                         {
-                            string fileName = Path.GetFileName(postedFile.FileName);
+                            string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
                             if (!string.IsNullOrEmpty(fileName))
                             {
                                 objUserBE.Image = fileName;
@@ -148,6 +151,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
 
                         _BLL.AddUpdateUser(objUserBE);
+                        transaction.Commit();
                         #endregion
 
                         return RedirectToAction("Listing", "User", new { area = "admin" });
@@ -162,6 +166,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in AddNew() method of User Controller page. ", ex);
+                ModelState.AddModelError("", "Some system error occured, please contact administrator.");
             }
             // If we got this far, something failed, redisplay form
             ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
@@ -276,9 +281,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                         objUserBE.Image = model.objUserDetails.Image;
                         objUserBE.PhoneNo = model.objUserDetails.Phone;
 
-                        if (postedFile != null && postedFile.ContentLength > 0)
+                        if (postedFile != null && postedFile.ContentLength > 0
+                            && MimeMapping.GetMimeMapping(Path.GetFileName(postedFile.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                         {
-                            string fileName = Path.GetFileName(postedFile.FileName);
+                            string fileName = objUserBE.UserID + "_" + Path.GetFileName(postedFile.FileName); // named per user, so one user's photo never replaces another's
                             if (!string.IsNullOrEmpty(fileName))
                             {
                                 objUserBE.Image = fileName;
@@ -308,6 +314,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in UserDetails() method of User Controller page. ", ex);
+                ModelState.AddModelError("", "Some system error occured, please contact administrator.");
             }
             // If we got this far, something failed, redisplay form
             ViewBag.Name = new SelectList(context.Roles.ToList(), "Name", "Name");
@@ -319,6 +326,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="UserId"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public async Task<ActionResult> Delete(string UserId)
         {
             try
@@ -354,12 +363,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                             }
                         }
 
-                        await UserManager.DeleteAsync(objAppUser);
-                        transaction.Commit();
+                        if ((await UserManager.DeleteAsync(objAppUser)).Succeeded)
+                        {
+                            transaction.Commit();
 
-                        ZENTEVEL.BLL.User objUserBLL = new ZENTEVEL.BLL.User();
-                        objUserBLL.DeleteUser(new Guid(UserId));
-                        TempData["Message"] = "User Deleted Successfully";
+                            ZENTEVEL.BLL.User objUserBLL = new ZENTEVEL.BLL.User();
+                            objUserBLL.DeleteUser(new Guid(UserId));
+                            TempData["Message"] = "User Deleted Successfully";
+                        }
                     }
 
                     if (string.IsNullOrEmpty(Convert.ToString(TempData["Message"])))
@@ -411,7 +422,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="MenuID"></param>
         /// <param name="UserID"></param>
         /// <param name="IsChecked"></param>
-        
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult SaveUserMenu(int MenuID, string UserID, bool IsChecked)
         {
             ZENTEVEL.BLL.User _BLL = new ZENTEVEL.BLL.User();
@@ -423,6 +435,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 ZENTEVEL.Utilities.SystemMessaging.WriteToLog("Error in SaveUserMenu() method of User Controller page. ", ex);
+                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
             }
             return null;
         }
