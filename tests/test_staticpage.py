@@ -2,7 +2,7 @@ import os
 import re
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 U = "/Admin/StaticPage/"
 PNG = b"\x89PNG fake"
@@ -41,8 +41,8 @@ def test_save_page_with_icon_text_menus_and_categories(site):
         "StaticPage.PageTitle": "About us", "StaticPage.PageDescription": "Ovens & fryers",
         "DestinationMenus[0].DestinationMenuID": 2, "DestinationMenus[0].Checked": "true",
         "Categories[0].CategoryID": cid, "Categories[0].CategoryName": cat, "Categories[0].Checked": "true"})
-    pid = sql("SELECT PageID FROM StaticPages WHERE PageName = %s", name)[0][0]
-    assert r.headers["Location"].endswith("pageID=" + pid) and stored("StaticPageIcon", icon)
+    pid, saved = sql("SELECT PageID, IconImageName FROM StaticPages WHERE PageName = %s", name)[0]
+    assert r.headers["Location"].endswith("pageID=" + pid) and saved.endswith("_" + icon) and stored("StaticPageIcon", saved)
     page = get(site, "Index", pageID=pid).text
     assert "Static Page Details updated successfully!!!" in page and "Ovens &amp; fryers" in page and icon in page
     assert checked(page, "DestinationMenus", 2) and not checked(page, "DestinationMenus", 1) and checked(page, "Categories", cid)
@@ -68,10 +68,12 @@ def test_banners(site):
     data = {"StaticPageID": pid, "Title": title}
     assert "Please select image to upload" in site.post(U + "SaveStaticPageBanner", data=data).text
     assert site.post(U + "SaveStaticPageBanner", data=data, files={"uploadBannerImage": (file, PNG)}).json()["Success"]
-    bid = sql("SELECT StaticPageBannerID FROM StaticPageBanners WHERE Title = %s", title)[0][0]
-    assert stored("StaticPageBanner", file) and file in get(site, "GetStaticPageBannerList", staticPageID=pid).text
+    bid, saved = sql("SELECT StaticPageBannerID, Image FROM StaticPageBanners WHERE Title = %s", title)[0]
+    assert stored("StaticPageBanner", saved) and saved in get(site, "GetStaticPageBannerList", staticPageID=pid).text
     assert title in get(site, "Index", pageID=pid).text and 'value="%s"' % title in get(site, "GetStaticPageBanner", bannerID=bid).text
-    assert get(site, "DeleteStaticPageBanner", bannerID=bid, staticPageID=pid).json()["Success"]
+    get(site, "DeleteStaticPageBanner", bannerID=bid, staticPageID=pid)
+    assert file in get(site, "GetStaticPageBannerList", staticPageID=pid).text
+    assert post_form(site, U + "DeleteStaticPageBanner", {"bannerID": bid, "staticPageID": pid}, page=U + "Index?pageID=" + pid).json()["Success"]
     assert file not in get(site, "GetStaticPageBannerList", staticPageID=pid).text
 
 
@@ -102,7 +104,9 @@ def test_sections(site):
     assert 'value="T2"' in get(site, "GetStaticPageSection", staticPageID=pid, staticPageSectionID=sid, staticPageSectionTypeID=2).text
     data = {"StaticPageSectionID": sid, "StaticPageID": pid, "SectionTypeID": 2, "SectionName": names[2], "Title": "T2b", "Image": "kept.png"}
     assert site.post(U + "SaveTextImageRightSection", data=data).json()["Message"] == "Section data is updated successfully!!"
-    assert get(site, "DeleteStaticPageSection", pageSectionID=sid).json()["Success"]
+    get(site, "DeleteStaticPageSection", pageSectionID=sid)
+    assert names[2] in get(site, "GetStaticPageSectionList", staticPageID=pid).text
+    assert post_form(site, U + "DeleteStaticPageSection", {"pageSectionID": sid}, page=U + "Index?pageID=" + pid).json()["Success"]
     assert names[2] not in get(site, "GetStaticPageSectionList", staticPageID=pid).text
 
 
@@ -114,9 +118,37 @@ def test_gallery(site):
     assert 'value="%s"' % gid in get(site, "GetGalleryImageDetails", galleryImageID=0, sectionGalleryID=gid).text
     data = {"GalleryImageDetails.SectionGalleryID": gid, "GalleryImageDetails.Title": title}
     assert site.post(U + "SaveGallerySection", data=data, files={"galleryImage": (file, PNG)}).json()["Success"]
-    assert stored("StaticPageSection", file) and file in get(site, "GetGalleryimg", sectionGalleryID=gid).text
-    assert file in get(site, "GetStaticPageSectionDetails", staticPageID=pid, pageSectionID=gid, pageSectionTypeID=5).text
-    iid = sql("SELECT ID FROM SectionGalleryImages WHERE Title = %s", title)[0][0]
+    iid, saved = sql("SELECT ID, Image FROM SectionGalleryImages WHERE Title = %s", title)[0]
+    assert stored("StaticPageSection", saved) and saved in get(site, "GetGalleryimg", sectionGalleryID=gid).text
+    assert saved in get(site, "GetStaticPageSectionDetails", staticPageID=pid, pageSectionID=gid, pageSectionTypeID=5).text
     assert 'value="%s"' % title in get(site, "GetGalleryImageDetails", galleryImageID=iid, sectionGalleryID=gid).text
-    assert get(site, "DeleteGalleryImage", galleryImageID=iid).json()["Success"]
+    get(site, "DeleteGalleryImage", galleryImageID=iid)
+    assert file in get(site, "GetGalleryimg", sectionGalleryID=gid).text
+    assert post_form(site, U + "DeleteGalleryImage", {"galleryImageID": iid}, page=U + "Index?pageID=" + pid).json()["Success"]
     assert file not in get(site, "GetGalleryimg", sectionGalleryID=gid).text
+
+
+def test_non_image_uploads_are_not_stored(site):
+    pid, name, gallery, txt = new_page(site), uid("Page"), uid("Gallery"), uid() + ".txt"
+    page = site.send(save_page(site, name, files={"imageFile": (txt, b"text")}).next).text
+    assert "Please select an image file for the icon." in page and not sql("SELECT 1 FROM StaticPages WHERE PageName = %s", name)
+    data = {"StaticPageID": pid, "Title": uid("Banner")}
+    assert "Please select image to upload" in site.post(U + "SaveStaticPageBanner", data=data, files={"uploadBannerImage": (txt, b"text")}).text
+    for t, field in FILES.items():
+        data = {"StaticPageID": pid, "SectionTypeID": t, "SectionName": uid("Sec")}
+        assert "Please select image to upload." in site.post(U + SAVES[t - 1], data=data, files={field: (txt, b"text")}).text
+    site.post(U + "SaveGallerySection", data={"GalleryDetail.StaticPageID": pid, "GalleryDetail.SectionTypeID": 5, "GalleryDetail.SectionName": gallery})
+    gid = sql("SELECT StaticPageSectionID FROM StaticPageSections WHERE SectionName = %s", gallery)[0][0]
+    data = {"GalleryImageDetails.SectionGalleryID": gid, "GalleryImageDetails.Title": uid("Img")}
+    assert "Please select file to upload!!" in site.post(U + "SaveGallerySection", data=data, files={"galleryImage": (txt, b"text")}).text
+    assert not [f for d in ("StaticPageIcon", "StaticPageBanner", "StaticPageSection") for f in os.listdir(os.path.join(SRC, "Content", "img", d)) if f.endswith(txt)]
+
+
+def test_sections_with_same_image_name_keep_their_own_images(site):
+    pid, file, names = new_page(site), uid() + ".png", [uid("Sec"), uid("Sec")]
+    for n in names:
+        data = {"StaticPageID": pid, "SectionTypeID": 2, "SectionName": n, "Title": n}
+        assert site.post(U + "SaveTextImageRightSection", data=data, files={"textImageRigthImage": (file, n.encode())}).json()["Success"]
+    for n in names:
+        image = sql("SELECT Image FROM StaticPageSections WHERE SectionName = %s", n)[0][0]
+        assert open(os.path.join(SRC, "Content", "img", "StaticPageSection", image), "rb").read() == n.encode()

@@ -61,7 +61,12 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
             if (imageFile != null && imageFile.ContentLength > 0)
             {
-                string iconFileName = Path.GetFileName(imageFile.FileName);
+                string iconFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(imageFile.FileName);
+                if (!MimeMapping.GetMimeMapping(iconFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                {
+                    TempData["Message"] = "Please select an image file for the icon.";
+                    return RedirectToAction("Index", new { pageID = pageDetails.StaticPage.PageID });
+                }
                 imageFile.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageIconimg") + iconFileName));
 
                 pageDetails.StaticPage.IconImageName = iconFileName;
@@ -135,7 +140,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch(Exception)
             {
-
+                staticPageDetails.ErrorMessage = "Some system error occured, please contact administrator.";
             }
             return staticPageDetails;
         }
@@ -143,6 +148,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         #region "Static Page Banners"
 
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteStaticPageBanner(int bannerID, int staticPageID)
         {
             bool isSuccess = false;
@@ -168,9 +175,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         {
             if (uploadBannerImage != null && uploadBannerImage.ContentLength > 0)
             {
-                string bannerFileName = Path.GetFileName(uploadBannerImage.FileName);
-                uploadBannerImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageBannerimg") + bannerFileName));
-                bannerDetails.Image = bannerFileName;
+                string bannerFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(uploadBannerImage.FileName);
+                if (MimeMapping.GetMimeMapping(bannerFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                {
+                    uploadBannerImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageBannerimg") + bannerFileName));
+                    bannerDetails.Image = bannerFileName;
+                }
+                else
+                    bannerDetails.Image = null;
             }
 
             StaticPageService objStaticService = new StaticPageService();
@@ -211,7 +223,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
 
             }
-            return PartialView("_StaticPageBanner", new StaticPageBanner());
+            return PartialView("_StaticPageBanner", new StaticPageBanner { ErrorMessage = "Some system error occured, please contact administrator." });
         }
 
 
@@ -230,7 +242,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch (Exception)
             {
-
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
             }
             return PartialView("_StaticPageBannerList", new List<StaticPageBanner>());
         }
@@ -253,7 +265,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch (Exception)
             {
-
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
             }
             return PartialView("_staticPageSectionList", new List<StaticPageSection>());
         }
@@ -312,6 +324,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteStaticPageSection(int pageSectionID)
         {
             bool isSuccess = false;
@@ -352,9 +366,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (textImageRigthImage != null && textImageRigthImage.ContentLength > 0)
                 {
-                    string rightImageFileName = Path.GetFileName(textImageRigthImage.FileName);
-                    textImageRigthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + rightImageFileName));
-                    textImageRightSection.Image = rightImageFileName;
+                    string rightImageFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(textImageRigthImage.FileName);
+                    if (MimeMapping.GetMimeMapping(rightImageFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        textImageRigthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + rightImageFileName));
+                        textImageRightSection.Image = rightImageFileName;
+                    }
+                    else
+                        textImageRightSection.Image = null;
                 }
                 if (!string.IsNullOrEmpty(textImageRightSection.Image))
                 {
@@ -386,9 +405,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (textImageLeftImage != null && textImageLeftImage.ContentLength > 0)
                 {
-                    string leftImageFileName = Path.GetFileName(textImageLeftImage.FileName);
-                    textImageLeftImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + leftImageFileName));
-                    textImageLeftSection.Image = leftImageFileName;
+                    string leftImageFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(textImageLeftImage.FileName);
+                    if (MimeMapping.GetMimeMapping(leftImageFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        textImageLeftImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + leftImageFileName));
+                        textImageLeftSection.Image = leftImageFileName;
+                    }
+                    else
+                        textImageLeftSection.Image = null;
                 }
                 if (!string.IsNullOrEmpty(textImageLeftSection.Image))
                 {
@@ -419,9 +443,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (fullwidthImage != null && fullwidthImage.ContentLength > 0)
                 {
-                    string fullWidthFileName = Path.GetFileName(fullwidthImage.FileName);
-                    fullwidthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + fullWidthFileName));
-                    fullWidthimgection.BannerImageName = fullWidthFileName;
+                    string fullWidthFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(fullwidthImage.FileName);
+                    if (MimeMapping.GetMimeMapping(fullWidthFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        fullwidthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + fullWidthFileName));
+                        fullWidthimgection.BannerImageName = fullWidthFileName;
+                    }
+                    else
+                        fullWidthimgection.BannerImageName = null;
                 }
                 if (!string.IsNullOrEmpty(fullWidthimgection.BannerImageName))
                 {
@@ -518,9 +547,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     //Update Gallery Image 
                     if (galleryImage != null && galleryImage.ContentLength > 0)
                     {
-                        string galleryFileName = Path.GetFileName(galleryImage.FileName);
-                        galleryImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + galleryFileName));
-                        gallerySection.GalleryImageDetails.Image = galleryFileName;
+                        string galleryFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(galleryImage.FileName);
+                        if (MimeMapping.GetMimeMapping(galleryFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                        {
+                            galleryImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + galleryFileName));
+                            gallerySection.GalleryImageDetails.Image = galleryFileName;
+                        }
+                        else
+                            gallerySection.GalleryImageDetails.Image = null;
                     }
                     if (!string.IsNullOrEmpty(gallerySection.GalleryImageDetails.Image))
                     {
@@ -572,6 +606,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return PartialView("_GalleryImage", gallerySection);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteGalleryImage(int galleryImageID)
         {
             StaticPageService objStaticService = new StaticPageService();
