@@ -29,3 +29,10 @@ def test_banner_add_edit_list_delete(site, ctl, key, image, folder, edit):
     page = site.get(u + "Delete", params={"ImageID": bid}).text
     assert "Record Deleted Successfully !" in page and title not in page
     assert site.get(u + "Delete", params={"ImageID": 0}).status_code == 400
+
+
+@pytest.mark.parametrize("ctl,key,image,folder,edit", CASES)
+def test_non_image_banner_upload_is_not_stored(site, ctl, key, image, folder, edit):
+    upload = uuid.uuid4().hex + ".txt"
+    site.post("/Admin/%s/Index" % ctl, data={key: 0, "Title": "Banner " + upload}, files={"HomePageImage": (upload, b"text")})
+    assert not os.path.exists(os.path.join(SRC, "Content", "img", folder, upload))

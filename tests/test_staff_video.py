@@ -2,7 +2,7 @@ import os
 import re
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 STAFF = "/Admin/StaffProfileManagement/"
 VIDEO = "/Admin/VideoLibraryManagement/"
@@ -72,9 +72,16 @@ def test_add_edit_delete_video(site):
     site.post(VIDEO + "AddUpdateVideoLibrary", data={"__RequestVerificationToken": token(site, VIDEO + "AddVideoLibrary"),
               "VideoLibraryID": vid, "Title": title + " v2", "VideoURL": "https://videos.example/v2", "IsActive": "true"})
     assert title + " v2" in site.get(VIDEO + "GetVideoLibraryList").text
-    assert site.get(VIDEO + "DeleteVideoLibrary", params={"VideoLibraryID": vid}).json() == {"result": True}
+    assert post_form(site, VIDEO + "DeleteVideoLibrary", {"VideoLibraryID": vid}, page=VIDEO + "Index").json() == {"result": True}
     assert title not in site.get(VIDEO + "Index").text
 
+
+
+def test_plain_get_does_not_delete_video(site):
+    title = "Oven " + uuid.uuid4().hex
+    vid = add_video(site, title)[1]
+    site.get(VIDEO + "DeleteVideoLibrary", params={"VideoLibraryID": vid})
+    assert title in site.get(VIDEO + "Index").text
 
 def test_video_sort_order_shows_site_videos_in_order(site):
     titles = ["Video " + uuid.uuid4().hex for _ in range(3)]

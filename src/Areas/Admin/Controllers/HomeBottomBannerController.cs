@@ -25,9 +25,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 if (ModelState.IsValid)
                 {
                     HomeBottomBannerService objHomeBottomBannerService = new HomeBottomBannerService();
-                    if (HomePageImage != null && HomePageImage.ContentLength > 0)
+                    if (HomePageImage != null && HomePageImage.ContentLength > 0
+                        && MimeMapping.GetMimeMapping(System.IO.Path.GetFileName(HomePageImage.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                     {
-                        string filename = HomePageImage.FileName.Replace(" ", "");
+                        string filename = System.IO.Path.GetFileName(HomePageImage.FileName).Replace(" ", "");
                         HomePageImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("HomeBottomBannerImage") + filename));
                         model.BackGroundImageName = filename;
                     }
@@ -46,6 +47,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in Index() method of HomeBottomBannerController.cs", ex);
+                TempData["Success"] = "Some system error occured, please contact administrator.";
             }
             ModelState.Clear();
             return RedirectToAction("GetHomeBottomBannerManagementList");
@@ -76,7 +78,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in EditHomeBottomBanerManagementDetails() method of HomeBottomBanner Controller page. ", ex);
                 ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
-                return View(objHomeBottomBannerService);
+                return View(new HomeBottomBanner());
             }
             return View();
         }

@@ -23,9 +23,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             try
             {
                 HomePageManagementService objHomePageManagementService = new HomePageManagementService();
-                if (HomePageImage != null && HomePageImage.ContentLength > 0)
+                if (HomePageImage != null && HomePageImage.ContentLength > 0
+                    && MimeMapping.GetMimeMapping(System.IO.Path.GetFileName(HomePageImage.FileName)).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
                 {
-                    string filename = HomePageImage.FileName.Replace(" ", "");
+                    string filename = System.IO.Path.GetFileName(HomePageImage.FileName).Replace(" ", "");
                     HomePageImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("HomePageBannerImage") + filename));
                     model.ImageName = filename;
                 }
@@ -70,7 +71,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in EditHomePageManagementDetails() method of HomePageManagement Controller page. ", ex);
                 ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
-                return View(objHomePageManagementService);
+                return View(new HomePageManagement());
             }
             return View();
         }

@@ -44,6 +44,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in AddUpdateVideoLibrary() method of VideoLibraryManagementController.cs", ex);
+                TempData["Success"] = "Some system error occured, please contact administrator.";
             }
 
             ModelState.Clear();
@@ -80,6 +81,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         #region Delete
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult DeleteVideoLibrary(int VideoLibraryID)
         {
             return Json(new { result = objVideoLibraryService.DeleteVideoLibraryDetails(VideoLibraryID) }, JsonRequestBehavior.AllowGet);
