@@ -1,7 +1,7 @@
 import re
 import uuid
 
-from conftest import sql
+from conftest import post_form, sql
 from test_catsubcat import new_category, new_subcategory
 
 O = "/Admin/Opportunity/"
@@ -90,7 +90,9 @@ def test_products_add_edit_delete(admin):
     assert "Product Details updated Successfully!!" in updated.text
     products = admin.get(O + "GetProducts", params={"OpportunityID": oid}).text
     assert "electric" in products and "<td>5</td>" in products
-    deleted = admin.get(O + "DeleteProduct", params={"ProductsToOpportunityID": pid, "OpportunityID": oid})
+    admin.get(O + "DeleteProduct", params={"ProductsToOpportunityID": pid, "OpportunityID": oid})
+    assert "electric" in admin.get(O + "GetProducts", params={"OpportunityID": oid}).text
+    deleted = post_form(admin, O + "DeleteProduct", {"ProductsToOpportunityID": pid, "OpportunityID": oid}, page=O + "GetProducts?OpportunityID=%d" % oid)
     assert "Product Deleted Successfully !" in deleted.text and "electric" not in deleted.text
     assert "electric" not in admin.get(O + "Create", params={"OpportunityID": oid}).text
 
@@ -115,3 +117,11 @@ def test_refused_value_shows_the_form_again_with_contact_lists_and_posted_values
     assert all(t in page for t in ('<option selected="selected" value="2">Used Equipment</option>', '<option selected="selected" value="3">Cold</option>',
                                    '<option selected="selected" value="%s">admin</option>' % admin_id(), 'value="Ovens"', 'value="lots"',
                                    'data-v="%s"' % stage_id(2, "Won")))
+
+
+def test_failed_save_shows_the_form_again_with_contact_lists_and_posted_values(admin):
+    cid, last = new_contact()
+    page = admin.post(O + "AddUpdate", data=dict(OpportunityID=0, ContactID=cid, Topic="Ovens", OpportunityTypeID=2, RatingID=3,
+                                                 UserID=admin_id(), EstimateRevenue="99999999999")).text
+    assert "System Error Occurred." in page and "Contact: Ann %s, Diner Co" % last in page and 'value="Ovens"' in page
+    assert '<option selected="selected" value="2">Used Equipment</option>' in page and '<option selected="selected" value="3">Cold</option>' in page

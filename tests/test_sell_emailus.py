@@ -1,7 +1,7 @@
 import os
 import uuid
 
-from conftest import SRC, body, sql
+from conftest import SRC, body, post_form, sql
 from test_opportunity import admin_id, new_contact
 
 S, R = "/Admin/SellYourEquipmentAdmin/", "/Admin/RequestForm/"
@@ -30,24 +30,30 @@ def test_lead_list_details_delete_trash(admin):
     page = admin.get(S + "Details?SellYourEquipmentID=%s" % a).text
     assert ann in page and "Closing" in page and "HL200" in page
     assert S + "AssignmentList?" in admin.get(S + "Details?SellYourEquipmentID=0").url
-    assert admin.get(S + "Delete?SellYourEquipmentID=0&Status=1").status_code == 400
-    answer = admin.get(S + "Delete", params={"SellYourEquipmentID": a, "Status": 1}).text
+    assert post_form(admin, S + "Delete", {"SellYourEquipmentID": 0, "Status": 1}, page=S + "AssignmentList").status_code == 400
+    admin.get(S + "Delete", params={"SellYourEquipmentID": a, "Status": 1})
+    admin.get(S + "MoveToTrash", params={"SellYourEquipmentID": b})
+    assert status(lead=a) == status(lead=b) == "1"
+    answer = post_form(admin, S + "Delete", {"SellYourEquipmentID": a, "Status": 1}, page=S + "AssignmentList").text
     assert "<table>" in answer and "<html" not in answer and "Email Response Cancelled !" in answer and status(lead=a) == "3"
-    assert admin.post(S + "MoveToTrash", data={"SellYourEquipmentID": b}).json() == {"isSuccess": True}
+    assert post_form(admin, S + "MoveToTrash", {"SellYourEquipmentID": b}, page=S + "Details?SellYourEquipmentID=%s" % b).json() == {"isSuccess": True}
     assert status(lead=b) == "3" and ann in admin.get(S + "GetAssignmentList?Status=3").text
 
 
 def test_reply_templates(admin):
-    name = uuid.uuid4().hex
+    name, page = uuid.uuid4().hex, S + "Details?SellYourEquipmentID=%s" % new_lead()[0]
+    post = lambda action, data: post_form(admin, S + action, data, page=page).json()
     fields = {"Name": name, "Subject": "Hi", "Message": "Interested", "CC": "c@x.org", "BCC": "", "SellYourEquipmentMessageID": 0}
-    saved = admin.post(S + "AddUpdateLeadMessage", data=fields).json()
+    saved = post("AddUpdateLeadMessage", fields)
     mid = saved["SellYourEquipmentMessageID"]
     assert saved["isSuccess"] and saved["isInserted"] and mid > 0 and name in admin.get(S + "GetDefaultMessageList").text
-    assert admin.post(S + "AddUpdateLeadMessage", data=dict(fields, SellYourEquipmentMessageID=mid, Subject="Offer")).json() == \
+    assert post("AddUpdateLeadMessage", dict(fields, SellYourEquipmentMessageID=mid, Subject="Offer")) == \
         {"isSuccess": True, "isInserted": False, "SellYourEquipmentMessageID": mid}
     m = admin.get(S + "LoadDefaultMessageDetails", params={"SellYourEquipmentMessageID": mid}).json()
     assert (m["Subject"], m["Message"], m["CCEmail"], m["BCCEmail"]) == ("Offer", "Interested", "c@x.org", "")
-    assert admin.post(S + "DeleteLeadMessage", data={"SellYourEquipmentMessageID": mid}).json() == {"isSuccess": True}
+    admin.get(S + "DeleteLeadMessage", params={"SellYourEquipmentMessageID": mid})
+    assert name in admin.get(S + "GetDefaultMessageList").text
+    assert post("DeleteLeadMessage", {"SellYourEquipmentMessageID": mid}) == {"isSuccess": True}
     assert name not in admin.get(S + "GetDefaultMessageList").text
 
 
@@ -67,8 +73,10 @@ def test_lead_process(admin, mailbox):
 def test_email_us_list_and_cancel(admin):
     rid, _, ann = new_request()
     assert ann in admin.get(R + "EmailUsList").text and ann in admin.get(R + "GetEmailUsList?Status=1").text
-    assert admin.get(R + "Delete?EmailUsID=0&Status=1").status_code == 400
-    answer = admin.get(R + "Delete", params={"EmailUsID": rid, "Status": 1}).text
+    assert post_form(admin, R + "Delete", {"EmailUsID": 0, "Status": 1}, page=R + "EmailUsList").status_code == 400
+    admin.get(R + "Delete", params={"EmailUsID": rid, "Status": 1})
+    assert status(request=rid) == "1"
+    answer = post_form(admin, R + "Delete", {"EmailUsID": rid, "Status": 1}, page=R + "EmailUsList").text
     assert ann not in answer and "Email Response Cancelled !" in answer and status(request=rid) == "3"
 
 
@@ -94,6 +102,10 @@ def test_email_us_assign_and_convert_to_quote(admin):
     rid, cid, _ = new_request()
     assert "Not Assigned" in admin.post(R + "AssignSalesPerson", data={"EmailUsID": rid, "UserID": ""}).json()
     assert "Successfully" in admin.post(R + "AssignSalesPerson", data={"EmailUsID": rid, "UserID": admin_id()}).json()
-    assert admin.post(R + "ConvertToQuote", data={"EmailUsID": rid, "ContactID": cid, "Email": "a@x.org", "salesmanSelected": admin_id()}).json()[0] == "true"
+    unknown = int(sql("SELECT max(ContactID) FROM Contacts")[0][0]) + 1000
+    quote = dict(EmailUsID=rid, ContactID=unknown, Email="a@x.org", salesmanSelected=admin_id())
+    assert admin.post(R + "ConvertToQuote", data=quote).json()[0] == "false" and sql("SELECT IsQuoted FROM EmailUs WHERE EmailUsID = %s", rid) == [["f"]]
+    assert admin.post(R + "ConvertToQuote", data=dict(quote, ContactID=cid)).json()[0] == "true"
     assert sql("SELECT q.CreatedBy, e.UserID, e.IsQuoted FROM Quotes q, EmailUs e WHERE q.ContactID = %s AND EmailUsID = %s", cid, rid) == \
         [[admin_id(), admin_id(), "t"]]
+

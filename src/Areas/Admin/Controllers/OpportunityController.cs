@@ -94,7 +94,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetStatesByCountry() action method of ItemCartController.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
 
         /// <summary>
@@ -140,6 +140,14 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in AddUpdate() method of Opportunity Controller page. ", ex);
                 ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
+                // The form again with the contact and lists, as for a refused value
+                Opportunity objOpportunity = new Opportunity();
+                objOpportunity.GetOpportunityDetails(model.ContactID, model.OpportunityID);
+                OpportunityBE stored = objOpportunity.objOpportunityBE;
+                model.FirstName = stored.FirstName; model.LastName = stored.LastName; model.CompanyName = stored.CompanyName;
+                model.Email = stored.Email; model.Phone = stored.Phone;
+                model.lstOpportunityTypes = stored.lstOpportunityTypes; model.lstRatings = stored.lstRatings; model.lstUsers = stored.lstUsers;
+                model.lstProducts = stored.lstProducts; model.lstNotes = stored.lstNotes; model.objProduct = stored.objProduct;
                 return View("Create", model);
             }
         }
@@ -162,7 +170,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 SystemMessaging.WriteToLog("Error in GetSubCategoryByCategoryID() action method of Opportunity Controller.cs => ", ex);
             }
 
-            return null;
+            return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError);
         }
 
         /// <summary>
@@ -213,6 +221,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteProduct(int ProductsToOpportunityID, int OpportunityID)
         {
             Opportunity objOpportunity = new Opportunity();
@@ -289,7 +299,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in AddNote() method of Opportunity Controller page. ", ex);
-                ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
+                TempData["NoteMessage"] = "Some system error occured, please contact administrator.";
                 return RedirectToAction("GetOpportunityNotes", new { OpportunityID = OpportunityID, Area = "Admin" });
             }
         }
@@ -310,6 +320,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in GetOpportunityNotes() method of Opportunity Controller page. ", ex);
+                TempData["NoteMessage"] = "Some system error occured, please contact administrator.";
             }
             return PartialView("_Notes", objOpportunityBE.lstNotes);
         }

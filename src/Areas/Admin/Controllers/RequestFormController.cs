@@ -38,6 +38,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in EmailUsList() action method of RequestForm Controller page. ", ex);
+                TempData["EmailUsMessage"] = "Some system error occured, please contact administrator.";
             }
 
             return View(objRequestForm.lstEmailUsBE);
@@ -59,6 +60,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in GetEmailUsList() method of RequestForm Controller page. ", ex);
+                TempData["EmailUsMessage"] = "Some system error occured, please contact administrator.";
             }
             return PartialView("~/Areas/Admin/Views/RequestForm/_GetEmailUsList.cshtml", objRequestForm.lstEmailUsBE);
         }
@@ -69,6 +71,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="EmailUsID">The email us ID.</param>
         /// <param name="Status">The status.</param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int EmailUsID, int Status)
         {
             try
@@ -190,6 +194,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                         //once the email has been successfully sent.
                         forms.UpdateStatusForEmailUs(Status, EmailUsID);
                     }
+                    else
+                    {
+                        Send_Msg = "<p class=\"text-danger text-center\">Response email could not be sent.</p>";
+                    }
 
                 }
                 else
@@ -200,6 +208,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in SendReply() method of RequestForm Controller page. ", ex);
+                Send_Msg = "<p class=\"text-danger text-center\">Some system error occured, please contact administrator.</p>";
             }
             return Json(Send_Msg, JsonRequestBehavior.AllowGet);
         }
@@ -229,7 +238,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
             catch (Exception ex)
             {
-                SystemMessaging.WriteToLog("Error in SendReply() method of RequestForm Controller page. ", ex);
+                SystemMessaging.WriteToLog("Error in AssignSalesPerson() method of RequestForm Controller page. ", ex);
+                Send_Msg = "<p class=\"text-danger text-center\">Some system error occured, please contact administrator.</p>";
             }
             return Json(Send_Msg, JsonRequestBehavior.AllowGet);
         }
@@ -259,8 +269,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                             forms.UpdateIsQuotedForEmailBelvanor(EmailUsID);
                         }
                     }
-                    strArgument[0] = "true";
-                    strArgument[1] = "Converted email us entry to quote successful.";
+                    strArgument[0] = QuotationID > 0 ? "true" : "false";
+                    strArgument[1] = QuotationID > 0 ? "Converted email us entry to quote successful." : "Not converting to Quote.";
                 }
                 else
                 {
@@ -271,6 +281,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in ConvertToQuote() method of RequestForm Controller page. ", ex);
+                strArgument[0] = "false";
+                strArgument[1] = "Some system error occured, please contact administrator.";
             }
             return Json(strArgument, JsonRequestBehavior.AllowGet);
         }

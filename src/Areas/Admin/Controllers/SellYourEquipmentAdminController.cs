@@ -25,6 +25,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in EmailUsList() action method of SellYourEquipmentAdminController page. ", ex);
+                TempData["SellUsMessage"] = "Some system error occured, please contact administrator.";
             }
             return View(objSellYourEquipment.objSellYourEquipmentViewModel);
         }
@@ -43,6 +44,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in AssignmentList() method of SellYourEquipmentAdminController page. ", ex);
+                TempData["SellUsMessage"] = "Some system error occured, please contact administrator.";
             }
             return PartialView("~/Areas/Admin/Views/SellYourEquipmentAdmin/_GetSellUsList.cshtml", objSellYourEquipment.objSellYourEquipmentViewModel.lstSellYourEquipment);
         }
@@ -51,6 +53,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// Action Method to Delete Sell Us Request
         /// </summary>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int SellYourEquipmentID, int Status)
         {
             SellYourEquipment objSellYourEquipment = new SellYourEquipment();
@@ -142,7 +146,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in LoadDefaultMessageDetails() action method of SellYourEquipmentAdminController.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
         }
 
         /// <summary>
@@ -190,6 +194,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="CC"></param>
         /// <param name="BCC"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult AddUpdateLeadMessage(int SellYourEquipmentMessageID, string Name, string Subject, string Message, string CC, string BCC)
         {
             SellYourEquipment objSellYourEquipment = new SellYourEquipment();
@@ -226,6 +232,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="SellYourEquipmentMessageID"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteLeadMessage(int SellYourEquipmentMessageID)
         {
             SellYourEquipment objSellYourEquipment = new SellYourEquipment();
@@ -259,7 +267,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in GetDefaultMessageList() action method of SellYourEquipmentAdminController.cs => ", ex);
             }
-            return null;
+            return new HttpStatusCodeResult(HttpStatusCode.InternalServerError);
         }
 
         /// <summary>
@@ -267,6 +275,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="SellYourEquipmentID"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult MoveToTrash(int SellYourEquipmentID)
         {
             SellYourEquipment objSellYourEquipment = new SellYourEquipment();
