@@ -4,7 +4,7 @@ import uuid
 
 import pytest
 
-from conftest import SRC
+from conftest import SRC, post_form
 
 CASES = [("HomePageManagement", "HomePageImageID", "ImageName", "HomePageBanner", "EditHomePageManagementDetails"),
          ("HomeBottomBanner", "HomeBottomBannerID", "BackGroundImageName", "HomeBottomBanner", "EditHomeBottomBanerManagementDetails")]
@@ -26,9 +26,11 @@ def test_banner_add_edit_list_delete(site, ctl, key, image, folder, edit):
     page = site.post(u + "Index", data={key: bid, image: stored, "Title": title + " B", "IsActive": "false"}).text
     assert "<td>%s B</td><td>False</td>" % title in page and 'src="/Content/img/%s/%s"' % (folder, stored) in page
     assert title not in public()
-    page = site.get(u + "Delete", params={"ImageID": bid}).text
+    listing = u + {"HomePageManagement": "GetHomePageManagementList", "HomeBottomBanner": "GetHomeBottomBannerManagementList"}[ctl]
+    assert site.get(u + "Delete", params={"ImageID": bid}).status_code == 404
+    assert post_form(site, u + "Delete", {"ImageID": 0}, page=listing).status_code == 400
+    page = post_form(site, u + "Delete", {"ImageID": bid}, page=listing).text
     assert "Record Deleted Successfully !" in page and title not in page
-    assert site.get(u + "Delete", params={"ImageID": 0}).status_code == 400
 
 
 @pytest.mark.parametrize("ctl,key,image,folder,edit", CASES)

@@ -2,7 +2,7 @@ import os
 import re
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 U = "/Admin/Item/"
 PNG = open(os.path.join(SRC, "Content", "img", "no-image.png"), "rb").read()
@@ -70,8 +70,13 @@ def test_edit_item_and_duplicate_stock_refused(site):
     assert "California" in answer.text and sql("SELECT count(*) FROM Items WHERE APMOBJECTDESCRIPTION = 'Copy'") == [["0"]]
 
 
+def post_delete(site, item, action, **data):
+    """Posts a delete with the anti-forgery token of the item's page, as its buttons do."""
+    return post_form(site, U + action, data, page=U + "AddItem?ItemID=%d" % item).json()
+
+
 def test_bullet_points_and_internal_comments(site):
-    _, stock = new_item(site)
+    item, stock = new_item(site)
     assert 'name="Detail"' in site.post(U + "LoadBulletPointsView", data={"ItemID": 1}).text
     for add, delete, load, key, text in (("AddUpdateBulletPoint", "DeleteBulletPoint", "LoadAllBulletPoint", "BulletID", "Detail"),
                                          ("AddUpdateInternalComment", "DeleteInternalComment", "LoadInternalComments", "EquipmentInternalCommentID", "Comment")):
@@ -79,7 +84,8 @@ def test_bullet_points_and_internal_comments(site):
             assert site.get(U + add, params={text: t, "APMOBJECTID": stock}).json() is True
         first, second = sorted(site.get(U + load, params={"APMOBJECTID": stock}).json(), key=lambda r: r[key])
         site.get(U + add, params={key: first[key], text: "first", "APMOBJECTID": stock})
-        assert site.get(U + delete, params={key: second[key]}).json() is True
+        assert site.get(U + delete, params={key: second[key]}).status_code == 404
+        assert post_delete(site, item, delete, **{key: second[key]}) is True
         assert [r[text] for r in site.get(U + load, params={"APMOBJECTID": stock}).json()] == ["first"]
 
 
@@ -101,9 +107,9 @@ def test_images_attachments_and_item_order(site):
     site.get(U + "UpdateDefaultImage", params={"ObjectImageID": b, "APMOBJECTID": stock})
     site.get(U + "UpdateimgortOrder", params={"ImageArray": [b, a]})
     assert images() == [(b, b_src, "(default)"), (a, a_src, "")]
-    assert site.get(U + "DeleteObjectImage", params={"ObjectImageID": a, "FileName": stock + "_a.png"}).json() is True
+    assert post_delete(site, item, "DeleteObjectImage", ObjectImageID=a, FileName=stock + "_a.png") is True
     assert [i[0] for i in images()] == [b] and site.get(a_src).status_code == 404
-    assert site.get(U + "DeleteAttachment", params={"APMOBJECTID": stock, "FileName": stock + "_m.pdf"}).json() is True
+    assert post_delete(site, item, "DeleteAttachment", APMOBJECTID=stock, FileName=stock + "_m.pdf") is True
     assert site.get(U + "LoadAttachments", params={"APMOBJECTID": stock}).json() == []
     other, _ = new_item(site)
     site.get(U + "UpdateItemsOrder", params={"ImageArray": [other, item]})

@@ -2,7 +2,7 @@ import os
 import re
 import uuid
 
-from conftest import SRC, sql
+from conftest import SRC, post_form, sql
 
 M = "/Admin/Manufacturer/"
 D = "/Admin/DocumentLibrary/"
@@ -61,10 +61,13 @@ def test_library_file_upload_download_delete(site):
     assert site.get(M + "Download", params={"FileName": stored}).json() is True
     sent = site.get(M + "StartDownload", params={"FileName": stored})
     assert sent.content == b"%PDF spec" and stored in sent.headers["Content-Disposition"]
-    assert site.get(M + "DeleteDocumentLibraryFile", params={"DocumentLibraryFileID": 0, "ManufacturerName": name,
-                    "FileName": stored}).status_code == 400
-    after = site.get(M + "DeleteDocumentLibraryFile", params={"DocumentLibraryFileID": fid, "ManufacturerName": name,
-                     "FileName": stored})
+    library = M + "GetDocumentLibraryList?ManufacturerName=" + name
+    assert post_form(site, M + "DeleteDocumentLibraryFile", {"DocumentLibraryFileID": 0, "ManufacturerName": name,
+                     "FileName": stored}, page=library).status_code == 400
+    assert site.get(M + "DeleteDocumentLibraryFile", params={"DocumentLibraryFileID": fid, "ManufacturerName": name,
+                    "FileName": stored}).status_code == 404
+    after = post_form(site, M + "DeleteDocumentLibraryFile", {"DocumentLibraryFileID": fid, "ManufacturerName": name,
+                      "FileName": stored}, page=library)
     assert "Deleted Successfully" in after.text and stored not in after.text
     assert site.get(M + "Download", params={"FileName": stored}).json() is False
 
@@ -80,8 +83,9 @@ def test_general_document_upload_list_download_delete(site):
     assert title in site.get(D + "List").text
     assert site.get(M + "DownloadGeneralDocument", params={"FileName": stored}).json() is True
     assert site.get(M + "StartDownloadGeneralDocument", params={"FileName": stored}).content == b"1 oven 100"
-    assert site.get(D + "DeleteGeneralDocument", params={"GeneralDocumentID": 0, "FileName": stored}).status_code == 400
-    after = site.get(D + "DeleteGeneralDocument", params={"GeneralDocumentID": gid, "FileName": stored})
+    assert post_form(site, D + "DeleteGeneralDocument", {"GeneralDocumentID": 0, "FileName": stored}, page=D + "List").status_code == 400
+    assert site.get(D + "DeleteGeneralDocument", params={"GeneralDocumentID": gid, "FileName": stored}).status_code == 404
+    after = post_form(site, D + "DeleteGeneralDocument", {"GeneralDocumentID": gid, "FileName": stored}, page=D + "List")
     assert "Deleted Successfully" in after.text and title not in after.text
     assert site.get(M + "DownloadGeneralDocument", params={"FileName": stored}).json() is False
 
@@ -94,7 +98,7 @@ def test_file_outside_the_folder_is_refused(site):
     gid = sql("SELECT GeneralDocumentID FROM GeneralDocuments WHERE Title = %s", title)[0][0]
     outside = os.path.join(SRC, "App_Data", title + ".txt")
     open(outside, "w").close()
-    assert "Deleted Successfully" in site.get(D + "DeleteGeneralDocument", params={"GeneralDocumentID": gid, "FileName": "../" + title + ".txt"}).text
+    assert "Deleted Successfully" in post_form(site, D + "DeleteGeneralDocument", {"GeneralDocumentID": gid, "FileName": "../" + title + ".txt"}, page=D + "List").text
     assert os.path.exists(outside)
     os.remove(outside)
 

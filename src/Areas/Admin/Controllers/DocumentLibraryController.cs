@@ -120,6 +120,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         #region method DeleteGeneralDocument
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteGeneralDocument(int GeneralDocumentID, string FileName)
         {
             if (ModelState.IsValid)

@@ -86,6 +86,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         #region "delete HomeBottomBaner"
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int ImageID)
         {
             try

@@ -79,6 +79,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         #region "delete HomePageManagement"
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int ImageID)
         {
             try

@@ -140,6 +140,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
         //        /Admin/Item/DeleteBulletPoint
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteBulletPoint(int? BulletID)
         {
 
@@ -211,6 +213,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="EquipmentInternalCommentID"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteInternalComment(int? EquipmentInternalCommentID)
         {
             ProductManagement objProductManagement = new ProductManagement();
@@ -303,6 +307,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="ObjectImageID"></param>
         /// <param name="FileName"></param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteObjectImage(int? ObjectImageID, string FileName)
         {
             ProductManagement objProductManagement = new ProductManagement();
@@ -381,6 +387,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             }
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteAttachment(string APMOBJECTID, string FileName)
         {
             ProductManagement objProductManagement = new ProductManagement();

@@ -233,6 +233,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <param name="ManufacturerName">Manufacturer name</param>
         /// <param name="FileName">file name</param>
         /// <returns>True if successful or else false</returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteDocumentLibraryFile(int DocumentLibraryFileID, string ManufacturerName, string FileName)
         {
             if (ModelState.IsValid)
