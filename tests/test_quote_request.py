@@ -1,3 +1,4 @@
+import re
 import uuid
 
 from conftest import body, sql
@@ -54,22 +55,36 @@ def test_quote_request_stores_quote_mails_and_empties_cart(site, mailbox):
     assert stock[0] not in site.get("/RequestQuote/CartPopDown").text
 
 
-def test_quote_page_shows_sales_person_after_first_visit_and_exports_pdf(site):
-    quote_id, path = quote_page(request_quote(site)[1])
-    assert "Sam Seller" not in site.get(path).text
+def test_quote_page_shows_sales_person_marks_viewed_and_exports_pdf(site):
+    email = request_quote(site)[1]
+    quote_id, path = quote_page(email)
+    page = site.get(path).text
+    assert "Your sales person: Sam Seller" in page
     assert sql("SELECT IsQuoteViewed FROM Quotes WHERE QuoteID = %s", quote_id) == [["t"]]
     assert "Your sales person: Sam Seller" in site.get(path).text
-    pdf = site.get("/QuoteLookup/ExportPdf", params={"QuoteID": quote_id})
+    link = re.search(r'href="([^"]*ExportPdf[^"]*)"', page).group(1).replace("&amp;", "&")
+    pdf = site.get(link)
     assert pdf.headers["Content-Type"].startswith("application/pdf") and pdf.content.startswith(b"%PDF")
 
 
-def test_info_request_stores_contact_and_item(site):
-    stock = items(site, 1)[0]
+def test_quote_page_and_pdf_only_for_the_quotes_email(site):
+    quote_id, path = quote_page(request_quote(site)[1])
+    other = "/quotelookup/someone@example.com/" + quote_id
+    assert site.get(other).status_code == 404
+    for params in ({"QuoteID": quote_id}, {"QuoteID": quote_id, "Email": "someone@example.com"}):
+        assert not site.get("/QuoteLookup/ExportPdf", params=params).content.startswith(b"%PDF")
+
+
+def test_info_request_stores_contact_and_item_and_keeps_the_quote_cart(site):
+    stock, cart = items(site)
+    site.post("/RequestQuote/AddItemToQuote", data=dict(NO_IDS, APMObjectIDs=cart))
     ask = {"APMObjectIDs": stock, **NO_IDS}
     assert site.get("/RequestMoreInfo/RequestInfoItem", params=ask).json()["AddedItems"] == stock
     assert stock in site.get("/request-more-info").text
     assert site.get("/RequestMoreInfo/RemoveItemFromInfo", params={"APMOBJECTID": stock}).json()["status"] is True
     assert stock not in site.get("/request-more-info").text
+    assert site.get("/RequestMoreInfo/RemoveItemFromInfo", params={"APMOBJECTID": cart}).json()["status"] is False
+    assert cart in site.get("/RequestQuote/CartPopDown").text
     site.get("/RequestMoreInfo/RequestInfoItem", params=ask)
     email = uuid.uuid4().hex[:8] + "@example.com"
     answer = site.post("/request-more-info", data={"ContactDetails.FirstName": "Bo", "ContactDetails.Email": email, "ContactDetails.Comments": "Gas?"})
@@ -77,3 +92,4 @@ def test_info_request_stores_contact_and_item(site):
     assert sql("SELECT r.APMOBJECTID, r.Comments, c.FirstName, c.CreatedFrom FROM RequestInfo r JOIN Contacts c USING (ContactID) WHERE c.Email = %s",
                email) == [[stock, "Gas?", "Bo", "web"]]
     assert stock not in site.get("/request-more-info").text
+    assert cart in site.get("/RequestQuote/CartPopDown").text

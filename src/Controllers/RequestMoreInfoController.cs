@@ -43,13 +43,18 @@ namespace ZENTEVEL.Controllers
 
                     if (model.ContactDetails.ErrorNo == 0)
                         objContactBLL.AddUpdateContactFromRequestForm(model.ContactDetails);
+                    else
+                    {
+                        ModelState.AddModelError("", "Some system error occured, please contact administrator.");
+                        return View(model);
+                    }
 
                 }
 
 
                 objRequestInfoBLL.InsertRequestInfo(model.ContactDetails, requestInfoViewModel.ItemDetails.APMOBJECTID);
 
-                SessionValues.ClearWebsiteQuoteItems();
+                SessionValues.ClearWebsiteRequestItems();
                 return Redirect("Thanks-Request-More-Info");
 
             }
@@ -79,7 +84,7 @@ namespace ZENTEVEL.Controllers
        
         public ActionResult RemoveItemFromInfo(string APMOBJECTID)
         {
-            bool staus = SessionValues.RemoveItemFromWebsiteQuote(APMOBJECTID);
+            bool staus = SessionValues.RemoveItemFromWebsiteRequest(APMOBJECTID);
             return Json(new { status = staus, AddedItems = string.Empty }, JsonRequestBehavior.AllowGet);
         }
 

@@ -71,19 +71,16 @@ namespace ZENTEVEL.Utilities
             return WebsiteRequestItems?.Values.FirstOrDefault() ?? new ItemDetails();
         }
 
-        /// <summary>Removes an item from the quote cart and the information request; false when it was in neither.</summary>
-        public static bool RemoveItemFromWebsiteQuote(string APMOBJECTID)
-        {
-            bool inQuote = WebsiteQuoteItems?.Remove(APMOBJECTID ?? "") ?? false;
-            return (WebsiteRequestItems?.Remove(APMOBJECTID ?? "") ?? false) || inQuote;
-        }
+        /// <summary>Removes an item from the quote cart; false when it was not there.</summary>
+        public static bool RemoveItemFromWebsiteQuote(string APMOBJECTID) => WebsiteQuoteItems?.Remove(APMOBJECTID ?? "") ?? false;
 
-        /// <summary>Empties the quote cart and the information request.</summary>
-        public static void ClearWebsiteQuoteItems()
-        {
-            Session.Remove("WebsiteQuoteItems");
-            Session.Remove("WebsiteRequestItems");
-        }
+        /// <summary>Removes an item from the information request; false when it was not there.</summary>
+        public static bool RemoveItemFromWebsiteRequest(string APMOBJECTID) => WebsiteRequestItems?.Remove(APMOBJECTID ?? "") ?? false;
+
+        /// <summary>Empties the quote cart (the information request keeps its items).</summary>
+        public static void ClearWebsiteQuoteItems() => Session.Remove("WebsiteQuoteItems");
+
+        public static void ClearWebsiteRequestItems() => Session.Remove("WebsiteRequestItems");
 
         /// <summary>The items of the quote edited in the admin area, keyed by stock number (ItemID).</summary>
         public static Dictionary<string, QuoteItem> AdminQuoteItems
