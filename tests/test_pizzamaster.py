@@ -1,7 +1,7 @@
 import random
 import re
 
-from conftest import body, sql
+from conftest import body, post_form, sql
 from test_item import add_item
 from test_opportunity import new_contact
 from test_quote_admin import SALES, get, status
@@ -49,7 +49,10 @@ def test_dealer_contacts_and_send_to_dealer(admin, mailbox):
     assert "dealer(%s)" % dealer in admin.get(P + "GetContactsForAccount", params={"accountID": account}).text
     for empty in (account + 1, 0):
         assert "<tr>" not in admin.get(P + "GetContactsForAccount", params={"accountID": empty}).text
-    assert admin.get(P + "SaveDealerInformation", params={"dealerId": dealer, "quoteId": quote}).json() == {"type": True}
+    save = {"dealerId": dealer, "quoteId": quote}
+    admin.get(P + "SaveDealerInformation", params=save)
+    assert sql("SELECT DealerId IS NULL FROM Quotes WHERE QuotationID = %s", qid) == [["t"]]
+    assert post_form(admin, P + "SaveDealerInformation", save, page=P + "Edit?quotationID=%d" % qid).json() == {"type": True}
     assert admin.get(P + "GetDealerInformation", params={"dealerId": dealer}).json()["result"]["EmailAddress"] == "dan@dealer.example"
     page = admin.get(P + "Edit", params={"quotationID": qid}).text
     assert "Dealer: Dan Dealer" in page and 'value="send to dealer">' in page

@@ -2,7 +2,7 @@ import json
 import re
 import subprocess
 
-from conftest import body, sql
+from conftest import body, post_form, sql
 from test_item import PNG, add_item, category, spec, uid
 from test_opportunity import new_contact
 
@@ -63,7 +63,9 @@ def test_create_items_save_convert_notes_and_delete(admin):
     assert "sales person: Site Admin" in get(admin, "GetQuoteDetailsPreview", QuotationID=qid).text
     assert {"QuoteFromID": 3, "QuoteFromName": "Call"} in get(admin, "GetQuoteFrom").json()
     assert SALES["userID"] in [s["UserID"] for s in get(admin, "GetSalesman").json()]
-    assert get(admin, "DeleteQuote", QuotationID=qid).json() == {"result": True}
+    get(admin, "DeleteQuote", QuotationID=qid)
+    assert sql("SELECT 1 FROM Quotes WHERE QuotationID = %s", qid)
+    assert post_form(admin, Q + "DeleteQuote", {"QuotationID": qid}, page=Q + "Edit?quotationID=%d" % qid).json() == {"result": True}
     assert not sql("SELECT 1 FROM Quotes WHERE QuotationID = %s", qid)
 
 
@@ -117,7 +119,10 @@ def test_webcat_searches_add_to_quote_and_order(admin):
     assert a + "_a.png" in w("GetItemImageList", APMObjectID=a)
     items = {"QuotationID": qid, "ItemDetails[0].APMOBJECTID": a, "ItemDetails[1].APMOBJECTID": b, "ItemDetails[1].APMOBJSTAGE": 3}
     items.update({"ItemDetails[%d].IsAddedToCart" % i: "true" for i in (0, 1)})
-    assert admin.post(W + "AddItemToWebQuote", data=items).json() == {"added": True, "result": "", "itemNames": a}
+    admin.get(W + "AddItemToWebQuote", params=items)
+    assert [a, "700.00"] not in sql("SELECT ItemID, QuotePrice FROM QuoteItems WHERE QuotationID = %s", qid)
+    page = W + "Index?quotationID=%s&contactID=%s" % (qid, cid)
+    assert post_form(admin, W + "AddItemToWebQuote", items, page=page).json() == {"added": True, "result": "", "itemNames": a}
     assert [a, "700.00"] in sql("SELECT ItemID, QuotePrice FROM QuoteItems WHERE QuotationID = %s", qid)
     assert w("ClearWebCatQuoteItems") == '{"success":true}'
     order = w("UpdateItemsOrder", CategoryID=cat, SubCategoryID=sub, APMOBJSTAGE=0, languageID=1)

@@ -1,6 +1,6 @@
 import re
 
-from conftest import body, sql
+from conftest import body, post_form, sql
 from test_item import add_item
 from test_quote_admin import new_quote
 
@@ -55,17 +55,22 @@ def test_quote_to_order_addresses_items_and_confirmation(admin, mailbox):
     assert sql("SELECT CRMStatusID FROM Quotes WHERE QuotationID = %s", qid) == [["4"]]
 
 
-def test_list_by_status_and_delete(admin):
+def test_list_by_status_unsent_confirmation_and_delete(admin):
     qid, quote, cid, _ = new_quote(admin)
     get(admin, "LoadSalesOrderDetails", QuotationID=qid)
     so = save(admin, QuotationID=qid, ContactID=cid)[1]
     row = 'SalesOrderID=%d">%d</a></td><td>%s<' % (so, so, quote)
     assert row in get(admin, "GetSalesOrderList").text
     assert row not in admin.post(S + "GetSalesOrderList", data={"SalesOrderStatusID": 2}).text
+    answer = get(admin, "SendOrderConfirmation", SalesOrderID=so, QuotationID=qid)
+    assert "could not be sent" in answer.text and "(pending)" in answer.text
     sql("UPDATE SalesOrders SET Status = 2 WHERE SalesOrderID = %s", so)
     assert row in admin.post(S + "GetSalesOrderList", data={"SalesOrderStatusID": 2}).text
-    assert "Record Deleted Successfully" in get(admin, "DeleteSalesOrder", SalesOrderID=so).text
+    get(admin, "DeleteSalesOrder", SalesOrderID=so)
+    assert sql("SELECT IsDeleted FROM SalesOrders WHERE SalesOrderID = %s", so) == [["f"]]
+    view = S + "ViewSalesOrder?SalesOrderID=%d" % so
+    assert "Record Deleted Successfully" in post_form(admin, S + "DeleteSalesOrder", {"SalesOrderID": so}, page=view).text
     assert sql("SELECT IsDeleted, DeletedBy = (SELECT Id FROM AspNetUsers WHERE UserName = 'admin') FROM SalesOrders WHERE SalesOrderID = %s",
                so) == [["t", "t"]]
-    assert "Something went wrong" in get(admin, "DeleteSalesOrder", SalesOrderID=0).text
+    assert "Something went wrong" in post_form(admin, S + "DeleteSalesOrder", {"SalesOrderID": 0}, page=view).text
     assert 'name="SalesOrderBillingAddress.SOBillingAddressID" type="hidden" value=""' in get(admin, "SaveSalesOrderDeatils").text

@@ -46,6 +46,7 @@ namespace ZENTEVEL.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in ToHtml() action method of " + _fileName, ex);
+                throw;
             }
 
             if (sb == null)

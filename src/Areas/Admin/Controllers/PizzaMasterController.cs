@@ -243,11 +243,11 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return PartialView("_PizzaAccountContactList", new List<ContactViewModel>());
         }
 
+        [HttpPost, ValidateAntiForgeryToken]
         public JsonResult SaveDealerInformation(int dealerId, string quoteId)
         {
             
             var result = QuoteBLL.SaveDealerInformation(dealerId, quoteId);
-            // AllowGet lets a GET request reach this save operation and receive the JSON result.
             return Json(new { type = result }, JsonRequestBehavior.AllowGet);
         }
 

@@ -144,6 +144,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="QuotationID">The quotation ID.</param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteQuote(int QuotationID)
         {
             return Json(new { result = QuoteBLL.DeleteQuote(QuotationID) }, JsonRequestBehavior.AllowGet);
@@ -364,7 +366,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 else
                 {
                     sbError.Append(quotationID > 0 ? string.Empty : "Check quotation details!!! ")
-                        .Append((contactID > 0 ? string.Empty : "Check contact details!!! "));
+                        .Append((contactID > 0 ? string.Empty : "Check contact details!!! "))
+                        .Append(string.IsNullOrEmpty(responseText) ? "Check response text!!! " : string.Empty);
+                    TempData["QuoteOperationMessage"] = sbError.ToString();
                 }
                 return RedirectToAction("GetAll");
             }
@@ -412,7 +416,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 SystemMessaging.WriteToLog("Error in ReassignQuote() action method of QuoteController.cs => ", ex);
             }
-            return null;
+            return Json(new { result = false }, JsonRequestBehavior.AllowGet);
         }
 
         private void SendReassignmentEmailToSalesman(string quoteId)
@@ -421,7 +425,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             {
                 ContactDetail = QuoteBLL.GetContactDetails(quoteId),
                 SalesmanDetail = QuoteBLL.GetSalesManDetails(quoteId),
-                Url = Request.UrlReferrer.ToString()
+                Url = Request.UrlReferrer?.ToString()
             };
 
             var viewData = new ViewDataDictionary {Model = model};

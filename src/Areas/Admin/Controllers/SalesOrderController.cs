@@ -155,7 +155,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// </summary>
         /// <param name="SalesOrderID"></param>
         /// <returns></returns>
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteSalesOrder(int SalesOrderID)
         {
             if (SalesOrderID > 0)
@@ -210,6 +211,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         {
             SalesOrderDetails objSalesOrderDetails = new SalesOrderDetails();
             SalesOrderServices objSalesOrderServices = new SalesOrderServices();
+            bool sent = false;
             try
             {
                 objSalesOrderDetails.SalesOrder = objSalesOrderServices.GetSalesOrderDetails(SalesOrderID);
@@ -226,7 +228,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     mailMessage.Body = body;
                     mailMessage.IsBodyHtml = true;
 
-                    Utility.SendMail(
+                    sent = Utility.SendMail(
                         Utility.GetWebConfigVar("MailFrom"),
                         objSalesOrderDetails.SalesOrderBillingAddress.Email,
                         Utility.GetWebConfigVar("EmailBcc1"),
@@ -238,6 +240,11 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             catch (Exception ex)
             {
                 SystemMessaging.WriteToLog("Error in SalesOrderController() method of SendOrderConfirmation.cs", ex);
+            }
+            if (!sent)
+            {
+                TempData["Success"] = "Email Confirmation could not be sent, please contact administrator.";
+                return RedirectToAction("ViewSalesOrder", new { SalesOrderID = SalesOrderID });
             }
 
             TempData["Success"] = "Email Confirmation sent !!";

@@ -173,6 +173,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return webCatViewModel;
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult AddItemToWebQuote(WebCatSearchResult webCatItems, int QuotationID)
         {
             string result = string.Empty;
