@@ -243,7 +243,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return PartialView("_PizzaAccountContactList", new List<ContactViewModel>());
         }
 
-        [HttpPost, ValidateAntiForgeryToken]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public JsonResult SaveDealerInformation(int dealerId, string quoteId)
         {
             
