@@ -126,13 +126,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 else
                 {
                     // The form again with the contact and lists of the GET Create, keeping the posted values
-                    Opportunity objOpportunity = new Opportunity();
-                    objOpportunity.GetOpportunityDetails(model.ContactID, model.OpportunityID);
-                    OpportunityBE stored = objOpportunity.objOpportunityBE;
-                    model.FirstName = stored.FirstName; model.LastName = stored.LastName; model.CompanyName = stored.CompanyName;
-                    model.Email = stored.Email; model.Phone = stored.Phone;
-                    model.lstOpportunityTypes = stored.lstOpportunityTypes; model.lstRatings = stored.lstRatings; model.lstUsers = stored.lstUsers;
-                    model.lstProducts = stored.lstProducts; model.lstNotes = stored.lstNotes; model.objProduct = stored.objProduct;
+                    FillFormLists(model);
                     return View("Create", model);
                 }
             }
@@ -141,15 +135,21 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 SystemMessaging.WriteToLog("Error in AddUpdate() method of Opportunity Controller page. ", ex);
                 ModelState.AddModelError("", "System Error Occurred. Please contact Administrator.");
                 // The form again with the contact and lists, as for a refused value
-                Opportunity objOpportunity = new Opportunity();
-                objOpportunity.GetOpportunityDetails(model.ContactID, model.OpportunityID);
-                OpportunityBE stored = objOpportunity.objOpportunityBE;
-                model.FirstName = stored.FirstName; model.LastName = stored.LastName; model.CompanyName = stored.CompanyName;
-                model.Email = stored.Email; model.Phone = stored.Phone;
-                model.lstOpportunityTypes = stored.lstOpportunityTypes; model.lstRatings = stored.lstRatings; model.lstUsers = stored.lstUsers;
-                model.lstProducts = stored.lstProducts; model.lstNotes = stored.lstNotes; model.objProduct = stored.objProduct;
+                FillFormLists(model);
                 return View("Create", model);
             }
+        }
+
+        /// <summary>Fills a re-shown Create form with the contact and lists that the GET Create loads.</summary>
+        private static void FillFormLists(OpportunityBE model)
+        {
+            Opportunity objOpportunity = new Opportunity();
+            objOpportunity.GetOpportunityDetails(model.ContactID, model.OpportunityID);
+            OpportunityBE stored = objOpportunity.objOpportunityBE;
+            model.FirstName = stored.FirstName; model.LastName = stored.LastName; model.CompanyName = stored.CompanyName;
+            model.Email = stored.Email; model.Phone = stored.Phone;
+            model.lstOpportunityTypes = stored.lstOpportunityTypes; model.lstRatings = stored.lstRatings; model.lstUsers = stored.lstUsers;
+            model.lstProducts = stored.lstProducts; model.lstNotes = stored.lstNotes; model.objProduct = stored.objProduct;
         }
 
         public ActionResult GetSubCategoryByCategoryID(int CategoryID)
