@@ -45,15 +45,10 @@ def test_add_edit_delete_staff_profile_with_image(site):
     site.post(STAFF + "AddUpdateStaffProfile", data={"__RequestVerificationToken": token(site, STAFF + "AddStaffProfile"),
               "StaffProfileID": pid, "Name": name, "Designation": "Head chef", "Image": image, "IsActive": "false"})
     assert sql("SELECT Designation, Image, IsActive FROM StaffProfiles WHERE StaffProfileID = %s", pid) == [["Head chef", image, "f"]]
+    site.get(STAFF + "DeleteStaffProfile", params={"StaffProfileID": pid})
+    assert sql("SELECT count(*) FROM StaffProfiles WHERE StaffProfileID = %s", pid) == [["1"]]
     assert post_form(site, STAFF + "DeleteStaffProfile", {"StaffProfileID": pid}, page=STAFF + "Index").json() == {"status": True}
     assert name not in site.get(STAFF + "GetStaffProfileList").text
-
-
-def test_a_plain_get_does_not_delete_a_staff_profile(site):
-    name = "Kim " + uuid.uuid4().hex
-    pid = add_staff(site, name)[1][0][0]
-    site.get(STAFF + "DeleteStaffProfile", params={"StaffProfileID": pid})
-    assert name in site.get(STAFF + "GetStaffProfileList").text
 
 
 def test_non_image_staff_image_saves_profile_without_file(site):
@@ -79,16 +74,11 @@ def test_add_edit_delete_video(site):
     site.post(VIDEO + "AddUpdateVideoLibrary", data={"__RequestVerificationToken": token(site, VIDEO + "AddVideoLibrary"),
               "VideoLibraryID": vid, "Title": title + " v2", "VideoURL": "https://videos.example/v2", "IsActive": "true"})
     assert title + " v2" in site.get(VIDEO + "GetVideoLibraryList").text
+    site.get(VIDEO + "DeleteVideoLibrary", params={"VideoLibraryID": vid})
+    assert title + " v2" in site.get(VIDEO + "Index").text
     assert post_form(site, VIDEO + "DeleteVideoLibrary", {"VideoLibraryID": vid}, page=VIDEO + "Index").json() == {"result": True}
     assert title not in site.get(VIDEO + "Index").text
 
-
-
-def test_plain_get_does_not_delete_video(site):
-    title = "Oven " + uuid.uuid4().hex
-    vid = add_video(site, title)[1]
-    site.get(VIDEO + "DeleteVideoLibrary", params={"VideoLibraryID": vid})
-    assert title in site.get(VIDEO + "Index").text
 
 def test_video_sort_order_shows_site_videos_in_order(site):
     titles = ["Video " + uuid.uuid4().hex for _ in range(3)]

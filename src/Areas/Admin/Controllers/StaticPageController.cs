@@ -61,13 +61,12 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
             if (imageFile != null && imageFile.ContentLength > 0)
             {
-                string iconFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(imageFile.FileName);
-                if (!MimeMapping.GetMimeMapping(iconFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                string iconFileName = SaveUploadedImage(imageFile, "StaticPageIconimg");
+                if (iconFileName == null)
                 {
                     TempData["Message"] = "Please select an image file for the icon.";
                     return RedirectToAction("Index", new { pageID = pageDetails.StaticPage.PageID });
                 }
-                imageFile.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageIconimg") + iconFileName));
 
                 pageDetails.StaticPage.IconImageName = iconFileName;
             }
@@ -145,6 +144,19 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return staticPageDetails;
         }
 
+        /// <summary>
+        /// Saves an uploaded image under a unique name (so two uploads of one file name do not overwrite each
+        /// other) in the folder of the given setting; returns that name, or null for a file that is not an image.
+        /// </summary>
+        private string SaveUploadedImage(HttpPostedFileBase file, string folderSetting)
+        {
+            string fileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(file.FileName);
+            if (!MimeMapping.GetMimeMapping(fileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
+                return null;
+            file.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar(folderSetting) + fileName));
+            return fileName;
+        }
+
         #region "Static Page Banners"
 
 
@@ -175,14 +187,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         {
             if (uploadBannerImage != null && uploadBannerImage.ContentLength > 0)
             {
-                string bannerFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(uploadBannerImage.FileName);
-                if (MimeMapping.GetMimeMapping(bannerFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
-                {
-                    uploadBannerImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageBannerimg") + bannerFileName));
-                    bannerDetails.Image = bannerFileName;
-                }
-                else
-                    bannerDetails.Image = null;
+                string bannerFileName = SaveUploadedImage(uploadBannerImage, "StaticPageBannerimg");
+                bannerDetails.Image = bannerFileName;
             }
 
             StaticPageService objStaticService = new StaticPageService();
@@ -366,14 +372,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (textImageRigthImage != null && textImageRigthImage.ContentLength > 0)
                 {
-                    string rightImageFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(textImageRigthImage.FileName);
-                    if (MimeMapping.GetMimeMapping(rightImageFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
-                    {
-                        textImageRigthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + rightImageFileName));
-                        textImageRightSection.Image = rightImageFileName;
-                    }
-                    else
-                        textImageRightSection.Image = null;
+                    string rightImageFileName = SaveUploadedImage(textImageRigthImage, "StaticPageSectionImages");
+                    textImageRightSection.Image = rightImageFileName;
                 }
                 if (!string.IsNullOrEmpty(textImageRightSection.Image))
                 {
@@ -405,14 +405,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (textImageLeftImage != null && textImageLeftImage.ContentLength > 0)
                 {
-                    string leftImageFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(textImageLeftImage.FileName);
-                    if (MimeMapping.GetMimeMapping(leftImageFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
-                    {
-                        textImageLeftImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + leftImageFileName));
-                        textImageLeftSection.Image = leftImageFileName;
-                    }
-                    else
-                        textImageLeftSection.Image = null;
+                    string leftImageFileName = SaveUploadedImage(textImageLeftImage, "StaticPageSectionImages");
+                    textImageLeftSection.Image = leftImageFileName;
                 }
                 if (!string.IsNullOrEmpty(textImageLeftSection.Image))
                 {
@@ -443,14 +437,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
                 if (fullwidthImage != null && fullwidthImage.ContentLength > 0)
                 {
-                    string fullWidthFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(fullwidthImage.FileName);
-                    if (MimeMapping.GetMimeMapping(fullWidthFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
-                    {
-                        fullwidthImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + fullWidthFileName));
-                        fullWidthimgection.BannerImageName = fullWidthFileName;
-                    }
-                    else
-                        fullWidthimgection.BannerImageName = null;
+                    string fullWidthFileName = SaveUploadedImage(fullwidthImage, "StaticPageSectionImages");
+                    fullWidthimgection.BannerImageName = fullWidthFileName;
                 }
                 if (!string.IsNullOrEmpty(fullWidthimgection.BannerImageName))
                 {
@@ -547,14 +535,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                     //Update Gallery Image 
                     if (galleryImage != null && galleryImage.ContentLength > 0)
                     {
-                        string galleryFileName = Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(galleryImage.FileName);
-                        if (MimeMapping.GetMimeMapping(galleryFileName).StartsWith("image/", StringComparison.OrdinalIgnoreCase))
-                        {
-                            galleryImage.SaveAs(Server.MapPath("~/" + Utility.GetWebConfigVar("StaticPageSectionImages") + galleryFileName));
-                            gallerySection.GalleryImageDetails.Image = galleryFileName;
-                        }
-                        else
-                            gallerySection.GalleryImageDetails.Image = null;
+                        string galleryFileName = SaveUploadedImage(galleryImage, "StaticPageSectionImages");
+                        gallerySection.GalleryImageDetails.Image = galleryFileName;
                     }
                     if (!string.IsNullOrEmpty(gallerySection.GalleryImageDetails.Image))
                     {
