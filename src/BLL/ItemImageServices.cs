@@ -14,7 +14,7 @@ namespace ZENTEVEL.BLL
         /// number its name begins with, up to the first '_' or space (ST100_2.jpg, ST100.jpg); a file that names
         /// no item is kept in bulkFolder. Returns what failed, or an empty string.
         /// </summary>
-        public string UploadItemimg(List<HttpPostedFileBase> files, string bulkFolder, string itemFolder, string filesToBeUploaded)
+        public string UploadItemImages(List<HttpPostedFileBase> files, string bulkFolder, string itemFolder, string filesToBeUploaded)
         {
             var chosen = ProductManagement.Chosen(files, filesToBeUploaded);
             if (chosen.Count == 0)

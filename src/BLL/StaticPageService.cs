@@ -177,7 +177,7 @@ namespace ZENTEVEL.BLL
         public SectionFullWidthText GetFullWidthTextSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionFullWidthText>(staticPageID, sectionID, 1);
         public SectionTextImageRight GetTextImageRightSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionTextImageRight>(staticPageID, sectionID, 2);
         public SectionTextImageLeft GetTextImageLeftSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionTextImageLeft>(staticPageID, sectionID, 3);
-        public SectionFullWidthImage GetFullWidthimgection(int staticPageID, int sectionID, int languageID) => GetSection<SectionFullWidthImage>(staticPageID, sectionID, 4);
+        public SectionFullWidthImage GetFullWidthImageSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionFullWidthImage>(staticPageID, sectionID, 4);
         public SectionTextVideoRight GetTextVideoRightSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionTextVideoRight>(staticPageID, sectionID, 6);
         public SectionTextVideoLeft GetTextVideoLeftSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionTextVideoLeft>(staticPageID, sectionID, 7);
         public SectionMeetOurTeam GetMeetOurTeamSection(int staticPageID, int sectionID, int languageID) => GetSection<SectionMeetOurTeam>(staticPageID, sectionID, 8);
@@ -191,7 +191,7 @@ namespace ZENTEVEL.BLL
         public int InsertUpdateFullWidthTextSection(SectionFullWidthText section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
         public int InsertUpdateTextImageRightSection(SectionTextImageRight section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
         public int InsertUpdateTextImageLeftSection(SectionTextImageLeft section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
-        public int InsertUpdateFullWidthimgection(SectionFullWidthImage section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
+        public int InsertUpdateFullWidthImageSection(SectionFullWidthImage section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
         public int InsertUpdateTextVideoRightSection(SectionTextVideoRight section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
         public int InsertUpdateTextVideoLeftSection(SectionTextVideoLeft section, int languageID, ref int status) => SaveSection(section, languageID, ref status);
         public int InsertUpdateFullWidthVideoSection(SectionFullWidthVideo section, int languageID, ref int status) => SaveSection(section, languageID, ref status);

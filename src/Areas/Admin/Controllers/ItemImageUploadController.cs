@@ -28,19 +28,19 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 string attachmentPrefixFileName = frmSellYourEquipment["AttachmentToBeUploaded"];
                 if (Itemimg != null && Itemimg.Count > 0 && Itemimg[0] != null)
                 {
-                    List<HttpPostedFileBase> arrItemimgs = new List<HttpPostedFileBase>();
-                    foreach (HttpPostedFileBase[] itemimgs in Itemimg)
+                    List<HttpPostedFileBase> arrItemImages = new List<HttpPostedFileBase>();
+                    foreach (HttpPostedFileBase[] itemImages in Itemimg)
                     {
-                        if (itemimgs[0] != null)
+                        if (itemImages[0] != null)
                         {
-                            arrItemimgs.AddRange(itemimgs.ToList());
+                            arrItemImages.AddRange(itemImages.ToList());
                         }
                     }
-                    string Itemimgbuluploadpath = Server.MapPath("~/" + Utility.GetWebConfigVar("ItemimgBuldUploadPath"));
-                    string ItemimgUploadPath = Server.MapPath("~/" + Utility.GetWebConfigVar("Itemimg"));
+                    string ItemImageBulkUploadPath = Server.MapPath("~/" + Utility.GetWebConfigVar("ItemimgBuldUploadPath"));
+                    string ItemImageUploadPath = Server.MapPath("~/" + Utility.GetWebConfigVar("Itemimg"));
                     ItemImageServices objImageService= new ItemImageServices();
                     //For Equipment Inventory Images
-                    successUpload = objImageService.UploadItemimg(arrItemimgs, Itemimgbuluploadpath, ItemimgUploadPath, attachmentPrefixFileName);
+                    successUpload = objImageService.UploadItemImages(arrItemImages, ItemImageBulkUploadPath, ItemImageUploadPath, attachmentPrefixFileName);
                 }
                 else
                 {

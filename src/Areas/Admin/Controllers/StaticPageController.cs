@@ -313,7 +313,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 case 3:
                     return PartialView("_TextImageLeftPageSection", objStaticService.GetTextImageLeftSection(staticPageID, pageSectionID, 1));
                 case 4:
-                    return PartialView("_FullWidthImagePageSection", objStaticService.GetFullWidthimgection(staticPageID, pageSectionID, 1));
+                    return PartialView("_FullWidthImagePageSection", objStaticService.GetFullWidthImageSection(staticPageID, pageSectionID, 1));
                 case 5:
                     return PartialView("_GalleryPageSection", objStaticService.GetGallerySection(staticPageID, pageSectionID, 1));
                 case 6:
@@ -428,7 +428,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         #region "FullWidthImage Page Section"
         [HttpPost]
-        public ActionResult SaveFullWidthimgection(SectionFullWidthImage fullWidthimgection, HttpPostedFileBase fullwidthImage)
+        public ActionResult SaveFullWidthimgection(SectionFullWidthImage fullWidthImageSection, HttpPostedFileBase fullwidthImage)
         {
             if (ModelState.IsValid)
             {
@@ -438,23 +438,23 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 if (fullwidthImage != null && fullwidthImage.ContentLength > 0)
                 {
                     string fullWidthFileName = SaveUploadedImage(fullwidthImage, "StaticPageSectionImages");
-                    fullWidthimgection.BannerImageName = fullWidthFileName;
+                    fullWidthImageSection.BannerImageName = fullWidthFileName;
                 }
-                if (!string.IsNullOrEmpty(fullWidthimgection.BannerImageName))
+                if (!string.IsNullOrEmpty(fullWidthImageSection.BannerImageName))
                 {
-                    if (objStaticService.InsertUpdateFullWidthimgection(fullWidthimgection, 1, ref status) > 0)
+                    if (objStaticService.InsertUpdateFullWidthImageSection(fullWidthImageSection, 1, ref status) > 0)
                     {
-                        return Json(new { Success = true, Message = string.Concat("Section data is ", fullWidthimgection.StaticPageSectionID > 0 ? "updated " : "added ", "successfully!!") });
+                        return Json(new { Success = true, Message = string.Concat("Section data is ", fullWidthImageSection.StaticPageSectionID > 0 ? "updated " : "added ", "successfully!!") });
                     }
                     else
-                        fullWidthimgection.ErrorMessage = status > 0 ? "Section with same name already exists. Please try different name." : "Not able to update, Please try later!";
+                        fullWidthImageSection.ErrorMessage = status > 0 ? "Section with same name already exists. Please try different name." : "Not able to update, Please try later!";
                 }
                 else
                 {
-                    fullWidthimgection.ErrorMessage = "Please select image to upload.";
+                    fullWidthImageSection.ErrorMessage = "Please select image to upload.";
                 }
             }
-            return PartialView("_FullWidthImagePageSection", fullWidthimgection);
+            return PartialView("_FullWidthImagePageSection", fullWidthImageSection);
         }
         #endregion
 
