@@ -1,4 +1,5 @@
 using System;
+using Utilities;
 
 namespace ZENTEVEL.BE
 {
@@ -20,7 +21,7 @@ namespace ZENTEVEL.BE
         public Guid UpdatedBy { get; set; }
         public DateTime CreatedOn { get; set; }
         /// <summary>Utilities.eQuoteStatus; the interest is an OpportunityTypes row, the stage an OpportunityFunnelStages row.</summary>
-        public int QuoteStatusID { get; set; } = 1;
+        public int QuoteStatusID { get; set; } = (int)eQuoteStatus.PENDING;
         public int? CRMStatusID { get; set; }
         public int? InterestTypeID { get; set; }
         public int? OpportunityFunnelStageID { get; set; }

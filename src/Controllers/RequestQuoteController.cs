@@ -10,6 +10,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
+using Utilities;
 
 namespace ZENTEVEL.Controllers
 {
@@ -111,7 +112,7 @@ namespace ZENTEVEL.Controllers
                 DateTime estimateDate = DateTime.Now;
                 estimateDate = estimateDate.AddMonths(1);
                 objquote.Quote.EstimateCloseDate = estimateDate;
-                objquote.Quote.QuoteFrom = 2; //indicate this quote from Website {Quote from 1:=Mastersys,2:=Website}
+                objquote.Quote.QuoteFrom = (int)eQuoteForm.WEBSITE; //indicate this quote from Website {Quote from 1:=Mastersys,2:=Website}
                 objquote.Quote.CustomerComments = model.ContactDetails.Comments;
 
                 objquote.Quote.CreatedBy = new Guid(Utility.GetWebConfigVar("CreatedBy"));

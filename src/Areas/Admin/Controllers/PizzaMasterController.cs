@@ -29,7 +29,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
             // Opening page shows status 1 and quote source 0; the POST action receives the same
             // two values from the filter form.
-            model.QuoteStatusID = 1;
+            model.QuoteStatusID = (int)eQuoteStatus.PENDING;
             model.QuoteFromID = 0;
             model.IsEbayLead = false;
 

@@ -12,6 +12,7 @@ using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using Utilities;
 using QuoteUtility = Utilities.QuoteUtility;
 
 namespace ZENTEVEL.Areas.Admin.Controllers
@@ -28,7 +29,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         public ActionResult GetAll()
         {
             QuoteListViewModel quoteListViewModel = new QuoteListViewModel();
-            quoteListViewModel.QuoteStatusID = 1;
+            quoteListViewModel.QuoteStatusID = (int)eQuoteStatus.PENDING;
             quoteListViewModel.QuoteFromID = 0;
             quoteListViewModel.IsEbayLead = false;
             quoteListViewModel.QuoteFromList = QuoteUtility.GetSelectListOfQuoteFrom();
@@ -59,13 +60,13 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             quoteListViewModel.QuoteStatusID = QuoteStatusID;
             quoteListViewModel.QuoteFromID = QuoteFromID;
 
-            ViewBag.IsProcessedQuote = QuoteStatusID == 2 ? true : false;
+            ViewBag.IsProcessedQuote = QuoteStatusID == (int)eQuoteStatus.PROCESSED ? true : false;
 
             quoteListViewModel.IsEbayLead = false;
             quoteListViewModel.QuoteFromList = QuoteUtility.GetSelectListOfQuoteFrom();
             quoteListViewModel.QuoteStatusList = QuoteUtility.GetSelectListOfQuoteStatus();
             quoteListViewModel.QuoteList = QuoteBLL.GetQuotationsListForAdminForView(Utility.DefaultLanguateID(), quoteListViewModel.QuoteStatusID, quoteListViewModel.View, quoteListViewModel.IsEbayLead, quoteListViewModel.QuoteFromID);
-            quoteListViewModel.QuoteInterests = QuoteBLL.GetInterestStageCountsForSalesman(new Guid("00000000-0000-0000-0000-000000000000"), false);
+            quoteListViewModel.QuoteInterests = QuoteBLL.GetInterestStageCountsForSalesman(Guid.Empty, false);
             quoteListViewModel.UsersSalesQuoteDetails = QuoteBLL.GetSalesUsersAssignments(false);
 
             return View("QuotationList", quoteListViewModel);
@@ -86,7 +87,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             int pageSize = 0;
             bool wantsAll = false;
             int interestId = 0;
-            int quoteStatus = status.HasValue ? status.Value : 1;
+            int quoteStatus = status.HasValue ? status.Value : (int)eQuoteStatus.PENDING;
 
             lstQuotation = QuoteBLL.GetQuotationsListForView(new Guid(userID), languageId, quoteStatus, interestId, wantsAll, salesRep, pageSize);
 
@@ -159,7 +160,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         public ActionResult Create(int? contactID)
         {
             QuoteViewModel quoteViewModel = new QuoteViewModel();
-            quoteViewModel.Quote.QuoteFrom = 1;
+            quoteViewModel.Quote.QuoteFrom = (int)eQuoteForm.MASTERSYS;
             quoteViewModel.Quote.CoverLetter = Utility.GetTemplateText(Utility.GetWebConfigVar("QuoteCoverLetter"));
             quoteViewModel.inetrestTypes = QuoteBLL.GetInterestTypeList();
             quoteViewModel.lstOpportunityFunnelStage = QuoteBLL.GetOpportunityFunnelStageList();
