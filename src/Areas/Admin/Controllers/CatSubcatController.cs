@@ -35,7 +35,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 objBLL.modelCategory.objCategoryBE.LanguageID = Convert.ToInt32(Utility.GetWebConfigVar("LanguageID"));
                 if (CategoryID > 0)
                 {
-                    objBLL.modelCategory.objCategoryBE.CategoryID = Convert.ToInt32(CategoryID);
+                    objBLL.modelCategory.objCategoryBE.CategoryID = CategoryID;
                     objBLL.GetCategoryDetails();
 
                     string actualImage = Utility.DefaultItemImage();
@@ -141,7 +141,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 if (CategoryID > 0)
                 {
                     objBLL.modelCategory.objCategoryBE.LanguageID = Convert.ToInt32(Utility.GetWebConfigVar("LanguageID"));
-                    objBLL.modelCategory.objCategoryBE.CategoryID = Convert.ToInt32(CategoryID);
+                    objBLL.modelCategory.objCategoryBE.CategoryID = CategoryID;
                     objBLL.GetCategoryDetails();
                     if (objBLL.modelCategory.objCategoryBE.SubCategoryCount == 0)
                     {
@@ -264,10 +264,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             CategorySubCategoryManagement objBLL = new CategorySubCategoryManagement();
             try
             {
-                if (Convert.ToInt32(CategoryID) > 0)
+                if (CategoryID > 0)
                 {
                     objBLL.modelSubCategory.objSubCategoryBE.LanguageID = Convert.ToInt32(Utility.GetWebConfigVar("LanguageID"));
-                    objBLL.modelSubCategory.objSubCategoryBE.CategoryID = Convert.ToInt32(CategoryID);
+                    objBLL.modelSubCategory.objSubCategoryBE.CategoryID = CategoryID;
                     objBLL.GetSubCategoryListByCategoryID();
                 }
 
@@ -309,7 +309,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 objBLL.modelSubCategory.objSubCategoryBE.LanguageID = Convert.ToInt32(Utility.GetWebConfigVar("LanguageID"));
                 if (SubCategoryID > 0)
                 {
-                    objBLL.modelSubCategory.objSubCategoryBE.SubCategoryID = Convert.ToInt32(SubCategoryID);
+                    objBLL.modelSubCategory.objSubCategoryBE.SubCategoryID = SubCategoryID;
                     objBLL.GetSubCategoryDetails();
 
                     string actualImage = Utility.DefaultItemImage();
@@ -462,7 +462,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 if (SubCategoryID > 0)
                 {
                     objBLL.modelSubCategory.objSubCategoryBE.LanguageID = Convert.ToInt32(Utility.GetWebConfigVar("LanguageID"));
-                    objBLL.modelSubCategory.objSubCategoryBE.SubCategoryID = Convert.ToInt32(SubCategoryID);
+                    objBLL.modelSubCategory.objSubCategoryBE.SubCategoryID = SubCategoryID;
                     objBLL.GetSubCategoryDetails();
                     if (objBLL.modelSubCategory.objSubCategoryBE.ItemCount == 0)
                     {

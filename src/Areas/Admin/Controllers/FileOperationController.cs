@@ -27,12 +27,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
 
         public JsonResult SaveEmployeeRecord(string id, string name)
         {
-            string strID = id;
-            string strName = name;
             return Json(new
             {
-                ID = strID,
-                Name = strName
+                ID = id,
+                Name = name
             }, JsonRequestBehavior.AllowGet);
         }
 

@@ -50,7 +50,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 objModelProduct.objItemDetails.ItemID = model.ItemID;
                 objModelProduct.objItemDetails.ErrorMessage = "Item with same Stock # already exist, please select different Stock #.";
                 objModelCatSubCat.modelSubCategory.objSubCategoryBE.LanguageID = objModelProduct.objItemDetails.LanguageID;
-                objModelCatSubCat.modelSubCategory.objSubCategoryBE.CategoryID = Convert.ToInt32(objModelProduct.objItemDetails.CategoryID);
+                objModelCatSubCat.modelSubCategory.objSubCategoryBE.CategoryID = objModelProduct.objItemDetails.CategoryID;
                 objModelCatSubCat.GetCategoryListSubCategoryList();
                 objModelProduct.objItemDetails.lstCategories = objModelCatSubCat.modelSubCategory.lstCategories;
                 objModelProduct.objItemDetails.lstSubCategories = objModelCatSubCat.modelSubCategory.lstSubCategories;
@@ -60,7 +60,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 objModelProduct.objItemDetails._states = objUtilityBLL._states;
                 if (lstSpecifications != null)
                 {
-                    objModelProduct.objItemDetails.lstSpecifications = lstSpecifications.Cast<Specification>().ToList<Specification>();
+                    objModelProduct.objItemDetails.lstSpecifications = lstSpecifications.ToList();
                     objModelProduct.GetSpecificationsOptions();
                 }
                 return View(objModelProduct.objItemDetails);

@@ -168,10 +168,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <returns></returns>
         public ActionResult Download(string FileName)
         {
-            string strWebFolder = string.Empty;
-            strWebFolder = Utility.GetWebConfigVar("DocLibProcessedNetworkFolder");
-            string FilePath = strWebFolder;
-            string strFile = GetFilePathInFolder(FilePath, FileName);
+            string strFile = GetFilePathInFolder(Utility.GetWebConfigVar("DocLibProcessedNetworkFolder"), FileName);
             if (strFile == null)
             {
                 return Json(false, JsonRequestBehavior.AllowGet);
@@ -195,12 +192,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <returns></returns>
         public ActionResult StartDownload(string FileName)
         {
-            string strWebFolder = string.Empty;
             try
             {
-                strWebFolder = Utility.GetWebConfigVar("DocLibProcessedNetworkFolder");
-                string FilePath = strWebFolder;
-                string strFile = GetFilePathInFolder(FilePath, FileName);
+                string strFile = GetFilePathInFolder(Utility.GetWebConfigVar("DocLibProcessedNetworkFolder"), FileName);
                 if (strFile == null)
                 {
                     return Json(false, JsonRequestBehavior.AllowGet);
@@ -208,9 +202,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 FileInfo objFile = new FileInfo(strFile);
                 if (objFile.Exists)
                 {
-                    FileInfo fi = new FileInfo(strFile);
                     string mimetype = "application/octet-stream";
-                    return File(strFile, mimetype, fi.Name);
+                    return File(strFile, mimetype, objFile.Name);
                 }
                 else
                 {
@@ -348,10 +341,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <returns></returns>
         public ActionResult DownloadGeneralDocument(string FileName)
         {
-            string strWebFolder = string.Empty;
-            strWebFolder = Utility.GetWebConfigVar("GeneralDocuments");
-            string FilePath =strWebFolder;
-            string strFile = GetFilePathInFolder(FilePath, FileName);
+            string strFile = GetFilePathInFolder(Utility.GetWebConfigVar("GeneralDocuments"), FileName);
             if (strFile == null)
             {
                 return Json(false, JsonRequestBehavior.AllowGet);
@@ -375,12 +365,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <returns></returns>
         public ActionResult StartDownloadGeneralDocument(string FileName)
         {
-            string strWebFolder = string.Empty;
             try
             {
-                strWebFolder = Utility.GetWebConfigVar("GeneralDocuments");
-                string FilePath = strWebFolder;
-                string strFile = GetFilePathInFolder(FilePath, FileName);
+                string strFile = GetFilePathInFolder(Utility.GetWebConfigVar("GeneralDocuments"), FileName);
                 if (strFile == null)
                 {
                     return Json(false, JsonRequestBehavior.AllowGet);
@@ -388,9 +375,8 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 FileInfo objFile = new FileInfo(strFile);
                 if (objFile.Exists)
                 {
-                    FileInfo fi = new FileInfo(strFile);
                     string mimetype = "application/octet-stream";
-                    return File(strFile, mimetype, fi.Name);
+                    return File(strFile, mimetype, objFile.Name);
                 }
                 else
                 {

@@ -158,9 +158,9 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             ProductToOpportunity objProductToOpportunity = new ProductToOpportunity();
             try
             {
-                if (Convert.ToInt32(CategoryID) > 0)
+                if (CategoryID > 0)
                 {
-                    objProductToOpportunity.CategoryID = Convert.ToInt32(CategoryID);
+                    objProductToOpportunity.CategoryID = CategoryID;
                     objOpportunity.GetSubCategoryListByCategoryID(objProductToOpportunity);
                 }
                 return Json(objProductToOpportunity.lstSubCategories, JsonRequestBehavior.AllowGet);

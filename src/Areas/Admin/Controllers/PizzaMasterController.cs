@@ -270,8 +270,6 @@ namespace ZENTEVEL.Areas.Admin.Controllers
         /// <returns></returns>
         private bool SendReassignmentEmailToDealer(string quoteId, int quotationID, int dealerId)
         {
-            Boolean response = false;
-
             // Contact, salesman and quote are looked up by the string QuoteID, while items and
             // notes use the numeric QuotationID, so both must refer to the same quote.
             var quotationDetail = new PizzaMasterQuoteEmailViewModel()
@@ -293,8 +291,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             SendEmail(mailBody, "Dealer Quote Re-Assignment: PizzaMaster Opportunity", Utility.GetWebConfigVar("MailFrom"), quotationDetail.DealerDetail.EmailAddress, "");
             // True is returned once SendEmail returns; exceptions from the calls above propagate
             // to the caller instead.
-            response = true;
-            return response;
+            return true;
         }
         #endregion
     }

@@ -221,11 +221,10 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                 objSalesOrderDetails.ContactDetails = (objSalesOrderDetails.SalesOrder.ContactID > 0) ? BLL.QuoteBLL.GetCotactDetails(objSalesOrderDetails.SalesOrder.ContactID) : new ContactViewModel();
 
                 string mailBody = RenderViewToString("SalesOrder", "~/Areas/Admin/Views/SalesOrder/SendOrderConfirmation.cshtml", objSalesOrderDetails);
-                string body = mailBody;
                 using (MailMessage mailMessage = new MailMessage(Utility.GetWebConfigVar("MailFrom"), objSalesOrderDetails.SalesOrderBillingAddress.Email))
                 {
                     mailMessage.Subject = "ZENTEVEL Food Equipment Group. - Sales Order Confirmation";
-                    mailMessage.Body = body;
+                    mailMessage.Body = mailBody;
                     mailMessage.IsBodyHtml = true;
 
                     sent = Utility.SendMail(
@@ -233,7 +232,7 @@ namespace ZENTEVEL.Areas.Admin.Controllers
                         objSalesOrderDetails.SalesOrderBillingAddress.Email,
                         Utility.GetWebConfigVar("EmailBcc1"),
                         Utility.GetWebConfigVar("EmailBcc2"),
-                        mailMessage.Subject, body, true);
+                        mailMessage.Subject, mailBody, true);
 
                 }
             }
