@@ -114,7 +114,6 @@ CREATE TABLE SubCategoryFilters (
     FilterName varchar(200) NOT NULL
 );
 
--- The items of a sub-category, as far as the categories need them; the items issue adds the rest.
 -- An equipment item (inventory object): APMOBJECTID is its stock number, APMOBJSTAGE its stage
 -- (3 and 4: sold), NFAARONASKINGPRICE its asking price.
 CREATE TABLE Items (
@@ -545,7 +544,7 @@ CREATE TABLE EmailUsAttachments (
 );
 
 -- where quotes come from (Utilities.eQuoteForm), CRM statuses, notes. Quotes.QuoteStatusID is Utilities.eQuoteStatus;
--- a quote's interest and funnel stage are an opportunity type and stage (issue 12); IsPizzaQuote marks dealer quotes.
+-- a quote's interest and funnel stage are an opportunity type and stage; IsPizzaQuote marks dealer quotes.
 CREATE TABLE QuoteFrom (
     QuoteFromID int PRIMARY KEY,
     QuoteFromName varchar(50) NOT NULL
