@@ -23,9 +23,9 @@ namespace ZENTEVEL.Controllers
 
         public PartialViewResult GetProductListing(Int32 subCategoryID, bool inStock,Int32 filter)
         {
-            BLL.ProductServices objVM = new BLL.ProductServices();
+            BLL.ProductServices objProductServices = new BLL.ProductServices();
             ProductListing objPListing = new ProductListing();
-            objPListing.lstItemDetails = objVM.GetProductListing(Utility.DefaultLanguateID() ,subCategoryID, inStock, filter);
+            objPListing.lstItemDetails = objProductServices.GetProductListing(Utility.DefaultLanguateID() ,subCategoryID, inStock, filter);
             objPListing.objSubCategoryBE = Session["SubCategory"] as SubCategoryBE;           
             return PartialView("_ProductListing", objPListing);
         }
@@ -34,16 +34,16 @@ namespace ZENTEVEL.Controllers
         public ActionResult ProductDetails(string CatName, string SubCatName,string APMObjectID)
         {
             BLL.SubCategoryServices objSubCategoryServices = new BLL.SubCategoryServices();
-            BLL.ProductServices objVM = new BLL.ProductServices();
+            BLL.ProductServices objProductServices = new BLL.ProductServices();
             ProductListing objPListing = new ProductListing();
             ItemDetails objItemDetails = new ItemDetails();
 
             objPListing.objSubCategoryBE = objSubCategoryServices.GetSubCategoryDetails(Utility.DefaultLanguateID(),CatName, SubCatName);
-            objItemDetails = objVM.GetProductDetails(Utility.DefaultLanguateID(), objPListing.objSubCategoryBE.CategoryID,objPListing.objSubCategoryBE.SubCategoryID,APMObjectID);
-            objItemDetails.lstSpecifications = objVM.LoadSpecificationByCategory(objPListing.objSubCategoryBE.CategoryID,APMObjectID);
-            objItemDetails.lstObjectImages = objVM.LoadImagesByCategory(APMObjectID);
+            objItemDetails = objProductServices.GetProductDetails(Utility.DefaultLanguateID(), objPListing.objSubCategoryBE.CategoryID,objPListing.objSubCategoryBE.SubCategoryID,APMObjectID);
+            objItemDetails.lstSpecifications = objProductServices.LoadSpecificationByCategory(objPListing.objSubCategoryBE.CategoryID,APMObjectID);
+            objItemDetails.lstObjectImages = objProductServices.LoadImagesByCategory(APMObjectID);
 
-            objItemDetails.lstBulletPoint = objVM.LoadBulletPoint(APMObjectID);
+            objItemDetails.lstBulletPoint = objProductServices.LoadBulletPoint(APMObjectID);
             BLL.ProductManagement objProductManagement = new BLL.ProductManagement();
             objItemDetails.lstItemAttachment = objProductManagement.GetItemAttachment(APMObjectID);
 

@@ -19,13 +19,13 @@ namespace ZENTEVEL.Areas.Admin.Controllers
             return View();
         }
         [HttpPost]
-        public ActionResult Index(List<HttpPostedFileBase[]> Itemimg, FormCollection frmSellYourEquipment)
+        public ActionResult Index(List<HttpPostedFileBase[]> Itemimg, FormCollection frmItemImageUpload)
         {
             try
             {
                 string successUpload = string.Empty;
 
-                string attachmentPrefixFileName = frmSellYourEquipment["AttachmentToBeUploaded"];
+                string attachmentPrefixFileName = frmItemImageUpload["AttachmentToBeUploaded"];
                 if (Itemimg != null && Itemimg.Count > 0 && Itemimg[0] != null)
                 {
                     List<HttpPostedFileBase> arrItemImages = new List<HttpPostedFileBase>();
